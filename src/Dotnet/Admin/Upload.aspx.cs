@@ -1,0 +1,12 @@
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+
+namespace Dotnet.Admin
+{
+    public class Upload : System.Web.UI.Page
+    {
+        protected HtmlForm form1;
+    }
+}

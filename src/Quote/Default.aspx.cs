@@ -1,0 +1,26 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+
+namespace Quote
+{
+    public partial class Default : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (Request.IsAuthenticated)
+            { 
+                Response.Redirect("quote");
+            }
+            else
+            {
+                Response.Redirect("login.aspx");
+            }
+        }
+
+    }
+}

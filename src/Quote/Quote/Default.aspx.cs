@@ -1,0 +1,46 @@
+using System;
+using System.Linq;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+
+namespace Quote.Quote
+{
+    public partial class Default : System.Web.UI.Page
+    {
+        public string username = "";
+        public int uid = 0;
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (Request.IsAuthenticated)
+            {
+                username = UserHelper.GetUserName;
+                uid = UserHelper.GetUserId;
+
+                GetCount();
+                if (RoleHelper.IsAdmin)
+                {
+                    ph_admin.Visible = true;
+                }
+            }
+            else
+            {
+                Response.Redirect("../login.aspx");
+            }
+        }
+
+        public void GetCount()
+        {
+
+            string sql = @" select  COUNT(*)  from purchase_bom  where waituid=" + uid + @" ; select   COUNT(*)  from purchase_quote where waituid=" + uid;
+            var ds = DBHelper.Instance.ExeDataSet(sql);
+            int count1 = int.Parse(ds.Tables[0].Rows[0][0].ToString());
+            int count2 = int.Parse(ds.Tables[1].Rows[0][0].ToString());
+            int count = count1 + count2;
+
+        }
+    }
+}
