@@ -197,7 +197,7 @@ public class CopyRight
 public class ModelTools
 {
     //属性复制
-    public static void CopyModel(object target, object source, string exclud)
+    public static void CopyModel(object target, object source, string exclud = "")
     {
         Type t1 = target.GetType();
         Type t2 = source.GetType();
@@ -255,7 +255,7 @@ public class AdmBase : System.Web.UI.Page
     {
 
         // Response.Redirect ends the response here, so the rest of the page does not run.
-        if (!R.IsAdmin)
+        if (!RoleHelper.IsAdmin)
         {
             Response.Redirect("../deny.aspx");
         }
@@ -271,7 +271,7 @@ public class AdmMaster : System.Web.UI.MasterPage
     public void Page_Init()
     {
 
-        if (!R.IsAdmin)
+        if (!RoleHelper.IsAdmin)
         {
             Response.Redirect("../deny.aspx");
         }

@@ -11,7 +11,6 @@ using System.Net.Mail;
 using System.Net.NetworkInformation;
 using System.Data.SqlClient;
 using System.Security.Cryptography.X509Certificates;
-using DbHelperHelper;
 using System.DirectoryServices;
 
 

@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
 using System.Web;
-using Helpers;
 using System.Web.Caching;
 namespace Quote
 {

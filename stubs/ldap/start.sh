@@ -1,6 +1,6 @@
 #!/bin/sh
 # Stand-in for Active Directory: start.sh <workdir> makes a fresh slapd database in <workdir>
-# from seed.ldif and serves it on ldap://127.0.0.1:3890/ (bind as cn=admin,dc=corp,dc=local
+# from seed.ldif and serves it on ldap://127.0.0.1:<port, default 3890>/ (bind as cn=admin,dc=corp,dc=local
 # with password "secret", or as a user's DN with its userPassword).
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
@@ -28,4 +28,4 @@ access to attrs=userPassword by anonymous auth by self write by * none
 access to * by users read by * none
 CONF
 slapadd -q -f "$w/slapd.conf" -l "$here/seed.ldif"
-slapd -f "$w/slapd.conf" -h ldap://127.0.0.1:3890/
+slapd -f "$w/slapd.conf" -h ldap://127.0.0.1:${2:-3890}/

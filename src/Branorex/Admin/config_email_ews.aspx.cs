@@ -8,8 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
 using System.Data.SqlClient;
-using J.Core.Extension.DB;
-using DbHelperHelper;
 
 
 using System.Net.Security;

@@ -19,6 +19,7 @@ using NPOI.SS.Util;
 using NPOI.XSSF.UserModel;
 using NPOI.XSSF.Util;
 using NPOI.XWPF.UserModel;
+using ICell = NPOI.SS.UserModel.ICell;
 using NPOI.OpenXml4Net.OPC;
 
 namespace helpdesk.helpdesk
@@ -238,7 +239,7 @@ ELSE '' END ) as 默认供应商
 
             headerfont.FontName = "微软雅黑";
             headerfont.FontHeightInPoints = 9;
-            headerfont.Boldweight = (short)FontBoldWeight.BOLD;
+            headerfont.Boldweight = (short)FontBoldWeight.Bold;
 
             ICellStyle Bodystyle = book.CreateCellStyle();
 

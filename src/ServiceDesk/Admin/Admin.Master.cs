@@ -19,7 +19,7 @@ namespace ServiceDesk.Admin
         public string apppath = AppHelper.GetAppPath();
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (!R.IsAdmin)
+            if (!RoleHelper.IsAdmin)
             {
                 Response.Redirect("../deny.aspx");
             }

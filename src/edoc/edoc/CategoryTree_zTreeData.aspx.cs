@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using DBHelper;
 using Newtonsoft.Json;
 
 namespace edoc.edoc
@@ -27,7 +26,7 @@ path,
    
  pId    from  category where types='"+type.Replace("'", "''")+"'   order by orderid asc " ;
 
-            var ds = DBHelper.DBHelper.Instance.ExeDataSet(sql);
+            var ds = DBHelper.Instance.ExeDataSet(sql);
             var result = JsonConvert.SerializeObject(ds.Tables[0]);
             Response.Write(result);
 

@@ -61,7 +61,7 @@ namespace ellera.ellera
                 sql_cnts += " and path like '"+path1+"%'";
             }
 
-            string dbcnt = DBHelper.DBHelper.Instance.ExeScalar(sql_cnts).ToString();
+            string dbcnt = DBHelper.Instance.ExeScalar(sql_cnts).ToString();
 
             string sql = " select * from (select row_number() over(order by " + fieldname + " " + orders + " ) as Indexs,   id,productname name,productcode code,revision,customername,customercode from v_bom where 1=1 ";
 
@@ -78,7 +78,7 @@ namespace ellera.ellera
 
             sql += " ) A  where Indexs>" + st.ToString() + " and Indexs<=" + ed.ToString();
 
-            var ds = DBHelper.DBHelper.Instance.ExeDataSet(sql);
+            var ds = DBHelper.Instance.ExeDataSet(sql);
 
             var result = "{\"code\":0,\"msg\":\"\",\"count\":" + dbcnt + ",\"data\":" + JsonConvert.SerializeObject(ds.Tables[0]) + "}";
 

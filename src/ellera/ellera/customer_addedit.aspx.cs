@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using DBHelper;
 
 namespace ellera.ellera
 {
@@ -57,7 +56,7 @@ namespace ellera.ellera
         protected void btn_add_Click(object sender, EventArgs e)
         {
 
-            string count = DBHelper.DBHelper.Instance.ExeScalar("select COUNT(*) from purchase_customer where customercode='" + customercode.Text.Replace("'", "''") + "'").ToString();
+            string count = DBHelper.Instance.ExeScalar("select COUNT(*) from purchase_customer where customercode='" + customercode.Text.Replace("'", "''") + "'").ToString();
             if (count  != "0")
             {
              
@@ -70,7 +69,7 @@ namespace ellera.ellera
 
           
 
-            var id = DBHelper.ORMHelper.Add(pnl_rotate, "purchase_customer", "id");
+            var id = ORMHelper.Add(pnl_rotate, "purchase_customer", "id");
 
             Helper.ResultAjax(this.Page, "操作成功", "customer_addedit.aspx?id=" + id);
 
@@ -83,7 +82,7 @@ namespace ellera.ellera
         {
 
 
-            string count = DBHelper.DBHelper.Instance.ExeScalar("select COUNT(*) from purchase_customer where customercode='" + customercode.Text.Replace("'", "''") + "' and id!="+int.Parse(id)).ToString();
+            string count = DBHelper.Instance.ExeScalar("select COUNT(*) from purchase_customer where customercode='" + customercode.Text.Replace("'", "''") + "' and id!="+int.Parse(id)).ToString();
             if (count != "0")
             {
 
@@ -93,7 +92,7 @@ namespace ellera.ellera
             }
 
 
-            DBHelper.ORMHelper.Edit(pnl_rotate, int.Parse(id), "purchase_customer", "");
+            ORMHelper.Edit(pnl_rotate, int.Parse(id), "purchase_customer", "");
 
 
             Helper.ResultAjax(this.Page, "操作成功", "customer_addedit.aspx?id=" + id);
@@ -107,7 +106,7 @@ namespace ellera.ellera
 
             string sql = " delete from purchase_customer  where id=" + int.Parse(id);
 
-            DBHelper.DBHelper.Instance.ExeNonquery(sql);
+            DBHelper.Instance.ExeNonquery(sql);
 
             Helper.ResultAjax(this.Page, "操作成功");
 

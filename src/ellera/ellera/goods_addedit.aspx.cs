@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using DBHelper;
 using System.Data;
 using Newtonsoft.Json;
 using ellera.ellera;
@@ -31,7 +30,7 @@ namespace ellera.ellera
 
                     var sql1 = "select * from purchase_bom_items where bomid=" + int.Parse(id);
 
-                    DataSet ds2 = DBHelper.DBHelper.Instance.ExeDataSet(sql1);
+                    DataSet ds2 = DBHelper.Instance.ExeDataSet(sql1);
 
                     string json = JsonHelper.DateTableToJson(ds2.Tables[0]);
 

@@ -76,7 +76,7 @@ namespace ellera.ellera
 
                 if (sql != "")
                 {
-                    DBHelper.DBHelper.Instance.ExeNonquery(sql);
+                    DBHelper.Instance.ExeNonquery(sql);
                     Bind();
                 }
 
@@ -137,7 +137,7 @@ SELECT [id]
   ) A
    left join ( select id, catname, code as itemcode from purchase_categories where iscat=0) B  on A.ItemCode=B.itemcode ";
 
-            gv_overtimelist.DataSource = DBHelper.DBHelper.Instance.ExeDataSet(sql);
+            gv_overtimelist.DataSource = DBHelper.Instance.ExeDataSet(sql);
             gv_overtimelist.DataBind();
         }
 
@@ -147,7 +147,7 @@ SELECT [id]
             string username = UserHelper.GetUserName;
             //读取临时表带出名称、规格
 
-            var ds= DBHelper.DBHelper.Instance.ExeDataSet("select * from temp_purchase_bom_items where  guid='"+this.hf_guid.Value.Replace("'", "''")+"'");
+            var ds= DBHelper.Instance.ExeDataSet("select * from temp_purchase_bom_items where  guid='"+this.hf_guid.Value.Replace("'", "''")+"'");
             System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(Helper.GetCon());
             System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand();
             cmd.Connection = conn;
@@ -185,9 +185,9 @@ end
 (select catname from purchase_categories where code=itemcode) as itemname
 ,levels,findnumber,quantity,referencedesignator,revision,uom,mpn,manufacturer,lostrate,envprotect," + this.bid + " as bid  from temp_purchase_bom_items where  guid='"+this.hf_guid.Value.Replace("'", "''")+"' ";
 
-            DBHelper.DBHelper.Instance.ExeNonquery(sql2);
+            DBHelper.Instance.ExeNonquery(sql2);
 
-            DBHelper.DBHelper.Instance.ExeNonquery("delete from temp_purchase_bom_items where guid='" + this.hf_guid.Value.Replace("'", "''") + "' ");
+            DBHelper.Instance.ExeNonquery("delete from temp_purchase_bom_items where guid='" + this.hf_guid.Value.Replace("'", "''") + "' ");
 
 
 

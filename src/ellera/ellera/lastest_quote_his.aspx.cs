@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using DBHelper;
 
 namespace ellera.ellera
 {
@@ -32,7 +31,7 @@ from purchase_quote_items inner join purchase_quote on purchase_quote_items.quot
 
 where purchase_quote_items.ItemCode='" + code.Replace("'", "''")+"' and   purchase_quote.id<>"+id+" order by QuoteDate desc    ";
 
-            var ds = DBHelper.DBHelper.Instance.ExeDataSet(sql);
+            var ds = DBHelper.Instance.ExeDataSet(sql);
             gv.DataSource = ds;
 
             gv.DataBind();

@@ -15,7 +15,7 @@ namespace ellera.ellera
             {
 
                 string sql = " select customercode, name , city , contactname from purchase_customer ";
-                var ds=DBHelper.DBHelper.Instance.ExeDataSet(sql);
+                var ds=DBHelper.Instance.ExeDataSet(sql);
                 var result = JsonConvert.SerializeObject(ds.Tables[0], new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeHtml });
                 Page.RegisterClientScriptBlock("data", "<script>_Data=" + result + "</script>");
              

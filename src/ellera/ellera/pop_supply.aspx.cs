@@ -15,7 +15,7 @@ namespace ellera.ellera
             {
 
                 string sql = "select id,supplycode,supplyname,contactname,mobile,tags,levels from purchase_supply  ";
-                var ds=DBHelper.DBHelper.Instance.ExeDataSet(sql);
+                var ds=DBHelper.Instance.ExeDataSet(sql);
                 var result = JsonConvert.SerializeObject(ds.Tables[0], new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeHtml });
                 Page.RegisterClientScriptBlock("data", "<script>_Data=" + result + "</script>");
              

@@ -21,7 +21,7 @@ select  sname, price,currency,minnum,maxnum,leadtime, shipmethod, pricedatefrom,
 
 ";
 
-                var ds = DBHelper.DBHelper.Instance.ExeDataSet(sql);
+                var ds = DBHelper.Instance.ExeDataSet(sql);
 
             string[] cap = new string[] { "供应商", "价格", "货币", "最少购买量", "最多购买量", "交货期", "运输方式", "报价有效期从", "报价有效期到", "价格说明" };
 

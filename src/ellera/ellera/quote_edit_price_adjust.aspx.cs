@@ -44,7 +44,7 @@ namespace ellera.ellera
 
                     if (sql != "")
                     {
-                        DBHelper.DBHelper.Instance.ExeNonquery(sql);
+                        DBHelper.Instance.ExeNonquery(sql);
                         FixPrice.Fix1Material(quoteid);
                         FixPrice.Fix2Price(quoteid);
                     }
@@ -57,7 +57,7 @@ namespace ellera.ellera
             {
 
                 var sql = " select workprice, toolingcost, workfee,workhour,mgrrate,profitrate,adjustrate from purchase_quote where id=" + int.Parse(Request.QueryString["id"]);
-                var row = DBHelper.DBHelper.Instance.ExeDataSet(sql).Tables[0].Rows[0];
+                var row = DBHelper.Instance.ExeDataSet(sql).Tables[0].Rows[0];
 
                 string initJs ="";
 

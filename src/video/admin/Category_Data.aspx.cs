@@ -5,7 +5,6 @@ using System.Text;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using DBHelper;
 using Newtonsoft.Json;
 
 namespace video.admin
@@ -60,7 +59,7 @@ where isdeleted=0  and types='$$$$'
 ) A 
 order by orderid asc   ".Replace("@@@@", "根目录").Replace("$$$$", types.Replace("'", "''"));
 
-            var ds = DBHelper.DBHelper.Instance.ExeDataSet(sql);
+            var ds = DBHelper.Instance.ExeDataSet(sql);
 
             switch (showkey)
             {

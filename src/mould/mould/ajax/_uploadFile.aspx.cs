@@ -31,7 +31,7 @@ namespace mould.mould.ajax
         {
             var sql = @"select id, opname,  CONVERT(nvarchar(16),opdate,120) as opdate, filename,filepath from attachments where guid='"+(guid ?? "").Replace("'", "''")+"' ";
 
-            var ds= DBHelper.DBHelper.Instance.ExeDataSet(sql);
+            var ds= DBHelper.Instance.ExeDataSet(sql);
 
             var json = JsonHelper.DateTableToJson(ds.Tables[0]);
 
@@ -42,12 +42,12 @@ namespace mould.mould.ajax
         {
             if (delHard)
             {
-                var path = DBHelper.DBHelper.Instance.ExeScalar(" select filepath from attachments where id=" + id)?.ToString() ?? "";
+                var path = DBHelper.Instance.ExeScalar(" select filepath from attachments where id=" + id)?.ToString() ?? "";
 
                 System.IO.File.Delete(Server.MapPath(path));
             }
 
-             DBHelper.DBHelper.Instance.ExeNonquery(" delete from attachments where id=" + id);
+             DBHelper.Instance.ExeNonquery(" delete from attachments where id=" + id);
 
         }
 

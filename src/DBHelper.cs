@@ -1,0 +1,80 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+
+/// <summary>
+/// DBHelper: runs SQL on the connection string "connectionString" of web.config.
+/// </summary>
+public class DBHelper
+{
+    static readonly DBHelper instance = new DBHelper();
+
+    public static DBHelper Instance
+    {
+        get { return instance; }
+    }
+
+    SqlCommand CreateCommand(SqlConnection con, string sql, SqlParameter[] ps)
+    {
+        SqlCommand cmd = new SqlCommand(sql, con);
+        cmd.CommandTimeout = 300;
+        if (ps != null)
+        {
+            foreach (SqlParameter p in ps)
+            {
+                if (p.Value == null) p.Value = DBNull.Value;
+                cmd.Parameters.Add(p);
+            }
+        }
+        return cmd;
+    }
+
+    public int ExeNonquery(string sql, params SqlParameter[] ps)
+    {
+        using (SqlConnection con = new SqlConnection(Helper.GetCon()))
+        {
+            con.Open();
+            using (SqlCommand cmd = CreateCommand(con, sql, ps))
+            {
+                int n = cmd.ExecuteNonQuery();
+                cmd.Parameters.Clear();
+                return n;
+            }
+        }
+    }
+
+    public object ExeScalar(string sql, params SqlParameter[] ps)
+    {
+        using (SqlConnection con = new SqlConnection(Helper.GetCon()))
+        {
+            con.Open();
+            using (SqlCommand cmd = CreateCommand(con, sql, ps))
+            {
+                object o = cmd.ExecuteScalar();
+                cmd.Parameters.Clear();
+                return o == DBNull.Value ? null : o;
+            }
+        }
+    }
+
+    public DataSet ExeDataSet(string sql, params SqlParameter[] ps)
+    {
+        using (SqlConnection con = new SqlConnection(Helper.GetCon()))
+        {
+            using (SqlCommand cmd = CreateCommand(con, sql, ps))
+            {
+                DataSet ds = new DataSet();
+                new SqlDataAdapter(cmd).Fill(ds);
+                cmd.Parameters.Clear();
+                return ds;
+            }
+        }
+    }
+
+    public SqlDataReader ExeDataReader(string sql, params SqlParameter[] ps)
+    {
+        SqlConnection con = new SqlConnection(Helper.GetCon());
+        con.Open();
+        return CreateCommand(con, sql, ps).ExecuteReader(CommandBehavior.CloseConnection);
+    }
+}

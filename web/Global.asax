@@ -1,0 +1,1 @@
+<%@ Application Inherits="ServiceDesk.Glo" Language="C#" %>
