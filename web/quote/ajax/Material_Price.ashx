@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" Class="Quote.Quote.Ajax.Material_Price" %>
