@@ -1,0 +1,17 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="ellera.ellera.quote_edit_supply" %>
+<!DOCTYPE html>
+<html>
+<head runat="server"><meta charset="utf-8" /><title>供应商</title><link rel="stylesheet" href="../lib/layui/css/layui.css" /></head>
+<body>
+<form id="form1" runat="server">
+<asp:GridView ID="gv_list" runat="server" DataSourceID="sds" DataKeyNames="id" AutoGenerateColumns="false" CssClass="layui-table">
+<Columns><asp:CommandField ShowEditButton="true" /><asp:BoundField DataField="itemcode" HeaderText="编码" ReadOnly="true" /><asp:BoundField DataField="itemname" HeaderText="名称" ReadOnly="true" />
+<asp:BoundField DataField="supplycode" HeaderText="供应商编码" /><asp:BoundField DataField="supplyname" HeaderText="供应商" /></Columns>
+</asp:GridView>
+<asp:SqlDataSource ID="sds" runat="server" ConnectionString="<%$ ConnectionStrings:connectionString %>"
+ SelectCommand="select id, itemcode, itemname, supplycode, supplyname from purchase_quote_items where quoteid=@quoteid order by id"
+ UpdateCommand="update purchase_quote_items set supplycode=@supplycode, supplyname=@supplyname where id=@id">
+<SelectParameters><asp:QueryStringParameter Name="quoteid" QueryStringField="id" Type="Int32" /></SelectParameters></asp:SqlDataSource>
+</form>
+</body>
+</html>
