@@ -37,10 +37,13 @@ static class Conv
         if (v is string s)
         {
             s = s.Trim();
+            if (s == "") return new DateTime(1900, 1, 1);
             if (DateTime.TryParseExact(s, new[] { DtFmt, "yyyy-MM-dd HH:mm:ss", "yyyyMMdd", "yyyy-M-d", "yyyy-M-d H:m:s", "yyyy-M-d H:m", "yyyy/M/d", "yyyy/M/d H:m:s" }, IC, DateTimeStyles.AllowWhiteSpaces, out var d)
                 || DateTime.TryParse(s, IC, DateTimeStyles.AllowWhiteSpaces, out d)) return d;
             return null;
         }
+        if (v is byte[] { Length: 8 } b)
+            return new DateTime(1900, 1, 1).AddDays(b[0] << 24 | b[1] << 16 | b[2] << 8 | b[3]).AddMilliseconds(Math.Round((uint)(b[4] << 24 | b[5] << 16 | b[6] << 8 | b[7]) / 0.3));
         if (v is long l) return new DateTime(1900, 1, 1).AddDays(l);
         if (v is double x) return new DateTime(1900, 1, 1).AddDays(x);
         return null;
@@ -61,6 +64,7 @@ static class Conv
         {
             case 'i': case 'l': case 'b':
                 if (v is long) return v;
+                if (v is string e && e.Trim() == "") return 0L;
                 var n = Num(v); return n == null ? null : (long)Math.Truncate(n.Value);
             case 'f': case 'd': return Num(v);
             case 't': return Date(v);
@@ -204,11 +208,8 @@ static class Conv
         return Convert.ToDouble(a) + Convert.ToDouble(b);
     }
 
-    static int CmpText(string a, string b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '), StringComparison.OrdinalIgnoreCase);
-
     public static void Register(SqliteConnection c)
     {
-        c.CreateCollation("TSQL", CmpText);
         c.CreateFunction("tsql_add", (object a, object b) => Add(a, b));
         c.CreateFunction("tsql_cast", (object v, string t, object st) => Cast(v, t, st));
         c.CreateFunction("tsql_dt", (object v) => v is string s && Date(s) is DateTime d ? d.ToString(DtFmt, IC) : v);

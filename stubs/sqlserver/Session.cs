@@ -9,6 +9,7 @@ class Session : IDisposable
     public string Db; public SqliteConnection C; public Tds O;
     public int TranCount; public long RowCount;
     bool noCount, fmtOnly, inProc;
+    static readonly bool Trace = Environment.GetEnvironmentVariable("SQLSTUB_TRACE") == "1";
     Dictionary<string, object> V = new(StringComparer.OrdinalIgnoreCase);
     Dictionary<string, string> VT = new(StringComparer.OrdinalIgnoreCase);
 
@@ -66,6 +67,7 @@ class Session : IDisposable
     SqliteCommand Cmd(string sql)
     {
         var cmd = C.CreateCommand(); cmd.CommandText = sql;
+        if (Trace) Console.Error.WriteLine("sqlite> " + sql);
         foreach (var (k, v) in V) cmd.Parameters.AddWithValue("@" + k.TrimStart('@').ToLowerInvariant(), Conv.Bind(v));
         return cmd;
     }
@@ -74,7 +76,7 @@ class Session : IDisposable
 
     object Eval(ScalarExpression e) { using var cmd = Cmd("SELECT " + tr.T(e)); var v = Wrap(() => cmd.ExecuteScalar()); return v is DBNull ? null : v; }
 
-    bool Test(BooleanExpression e) { using var cmd = Cmd("SELECT CASE WHEN " + tr.T(e) + " THEN 1 ELSE 0 END"); return (long)Wrap(() => cmd.ExecuteScalar()) == 1; }
+    bool Test(BooleanExpression e) { using var cmd = Cmd("SELECT CASE WHEN " + (e is ExistsPredicate ? "EXISTS " : "") + tr.T(e) + " THEN 1 ELSE 0 END"); return (long)Wrap(() => cmd.ExecuteScalar()) == 1; }
 
     public void Execute(string sql, Dictionary<string, object> args, bool rpc)
     {
@@ -139,7 +141,7 @@ class Session : IDisposable
                 if (p.Options.HasFlag(SetOptions.NoCount)) noCount = p.IsOn;
                 if (p.Options.HasFlag(SetOptions.FmtOnly)) fmtOnly = p.IsOn;
                 break;
-            case SetTransactionIsolationLevelStatement or SetCommandStatement or PrintStatement: break;
+            case SetTransactionIsolationLevelStatement or SetCommandStatement or SetIdentityInsertStatement or PrintStatement: break;
             case UseStatement u:
                 { var old = Db; Open(u.DatabaseName.Value); O?.EnvDb(Db, old); break; }
             case BackupDatabaseStatement bk: Backup(bk); break;
@@ -175,6 +177,9 @@ class Session : IDisposable
             }
             var cols = new Col[n];
             for (int i = 0; i < n; i++) cols[i] = MakeCol(r.GetName(i), decl[i], rows.Select(x => x[i]));
+            if (!fetch && n > 0)
+                foreach (System.Data.DataRow sr in r.GetSchemaTable().Rows)
+                    if (sr["IsAutoIncrement"] is true) cols[(int)sr["ColumnOrdinal"]].Ident = true;
             return (cols, rows);
         });
     }
@@ -182,9 +187,10 @@ class Session : IDisposable
     static Col MakeCol(string name, string decl, IEnumerable<object> vals)
     {
         var c = new Col { Name = name };
-        if (decl != null && decl != decl.ToUpperInvariant())
+        if (decl != null && decl != "TEXT")
         {
-            c.K = Conv.Kind(decl, out c.Len, out c.P, out c.S); c.Ident = decl == "integer";
+            c.K = Conv.Kind(decl, out c.Len, out c.P, out c.S);
+            if (c.K == 'i' && vals.Any(v => v is long l && (l < int.MinValue || l > int.MaxValue))) c.K = 'l';
             if (c.K != '?') return c;
         }
         bool any = false, allLong = true, allNum = true, allDt = true, fits = true, blob = false;
@@ -230,6 +236,17 @@ class Session : IDisposable
             return;
         }
         throw new SqlErr(2812, $"Could not find stored procedure '{name}'.");
+    }
+
+    public List<string> InsertCols(string table)
+    {
+        V["__t"] = table;
+        try
+        {
+            var rows = Query("SELECT name, upper(type) = 'INTEGER' AND pk = 1 FROM pragma_table_info(@__t) ORDER BY cid", true).Item2;
+            return rows.Any(r => (long)r[1] == 1) ? rows.Where(r => (long)r[1] == 0).Select(r => (string)r[0]).ToList() : null;
+        }
+        finally { V.Remove("__t"); }
     }
 
     public void BulkInsert(string table, List<string> cols, List<object[]> rows)

@@ -92,9 +92,12 @@ class Tr
                 return T(se.Expression) + " AS " + Q(se.ColumnName.Value);
             case QuerySpecification q:
                 if (q.TopRowFilter == null) return Generic(q);
+                if (q.TopRowFilter.Percent && T(q.TopRowFilter.Expression).Trim(' ', '(', ')') == "100") return Generic(q, q.TopRowFilter);
                 if (q.TopRowFilter.Percent) throw new SqlErr(50000, "TOP n PERCENT is not supported by this stand-in");
                 return Generic(q, q.TopRowFilter) + " LIMIT " + T(q.TopRowFilter.Expression);
             case InsertSpecification i:
+                if (i.Columns.Count == 0 && i.InsertSource != null && i.Target is NamedTableReference nt && s.InsertCols(nt.SchemaObject.BaseIdentifier.Value) is List<string> ic)
+                    return "INSERT INTO " + T(i.Target) + " (" + string.Join(", ", ic.Select(Q)) + ") " + T(i.InsertSource);
                 return "INSERT INTO " + T(i.Target) + (i.Columns.Count > 0 ? " (" + string.Join(", ", i.Columns.Select(c => Q(c.MultiPartIdentifier.Identifiers.Last()))) + ")" : "")
                     + " " + (i.InsertSource == null ? "DEFAULT VALUES" : T(i.InsertSource));
             case DeleteSpecification d:
@@ -205,7 +208,7 @@ class Tr
         if (ident) return Q(c.ColumnIdentifier) + " integer PRIMARY KEY AUTOINCREMENT";
         var type = c.DataType == null ? "" : TypeName(c.DataType);
         var sb = new StringBuilder(Q(c.ColumnIdentifier)).Append(' ').Append(type);
-        if (Conv.Kind(type, out _, out _, out _) == 's') sb.Append(" COLLATE TSQL");
+        if (Conv.Kind(type, out _, out _, out _) == 's') sb.Append(" COLLATE NOCASE");
         foreach (var k in c.Constraints)
             if (k is NullableConstraintDefinition { Nullable: false }) sb.Append(" NOT NULL");
             else if (k is UniqueConstraintDefinition u) sb.Append(u.IsPrimaryKey ? " PRIMARY KEY" : " UNIQUE");
