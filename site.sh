@@ -58,6 +58,9 @@ http {
   server {
     listen 127.0.0.1:$WEB;
     root $dir/site;
+    absolute_redirect off;
+    # Mono's own redirect of a folder to its trailing slash loses the port.
+    rewrite ^/(quote|admin|quote/ajax|quote/cale)\$ /\$1/ redirect;
     location / {
       include /etc/nginx/fastcgi_params;
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;

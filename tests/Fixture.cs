@@ -16,7 +16,7 @@ using Xunit;
 /// </summary>
 public class SiteFixture : IDisposable
 {
-    public static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
+    public static readonly string Root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(SiteFixture).Assembly.Location), "../../../.."));
     public readonly string Dir = Path.Combine(Path.GetTempPath(), "purchase-test-" + Process.GetCurrentProcess().Id);
     public readonly int Offset = int.Parse(Environment.GetEnvironmentVariable("TEST_PORT_OFFSET") ?? "0");
     public string Url { get { return "http://127.0.0.1:" + (8080 + Offset) + "/"; } }
@@ -131,9 +131,10 @@ public class Browser
         return new Uri(new Uri(Url ?? site.Url), url);
     }
 
+    /// <summary>GETs a URL: absolute, or relative to the site's root.</summary>
     public Browser Get(string url, bool follow = true)
     {
-        return Send(new HttpRequestMessage(HttpMethod.Get, Url == null && !url.StartsWith("http") ? new Uri(new Uri(site.Url), url) : Abs(url)), follow);
+        return Send(new HttpRequestMessage(HttpMethod.Get, new Uri(new Uri(site.Url), url)), follow);
     }
 
     /// <summary>POSTs raw fields to a URL (an ajax call of the page's script).</summary>
