@@ -20,7 +20,10 @@ class Tds
 
     public Tds(TcpClient c, string dir) { client = c; ns = c.GetStream(); this.dir = dir; w = new BinaryWriter(ms); }
 
-    public void Run()
+    readonly System.Collections.Concurrent.BlockingCollection<(int, int, byte[], int)> q = new();
+    volatile bool busy; int attnSeen, attnAcked;
+
+    void Reader()
     {
         try
         {
@@ -28,7 +31,29 @@ class Tds
             {
                 var (type, status, d) = Read();
                 if (d == null) break;
+                int n = 0;
+                if (type == 6)
+                {
+                    n = Interlocked.Increment(ref attnSeen);
+                    if (busy) try { SQLitePCL.raw.sqlite3_interrupt(s.C.Handle); } catch { }
+                }
+                q.Add((type, status, d, n));
+            }
+        }
+        catch (Exception) { }
+        q.CompleteAdding();
+    }
+
+    public void Run()
+    {
+        new Thread(Reader) { IsBackground = true }.Start();
+        try
+        {
+            foreach (var (type, status, d, n) in q.GetConsumingEnumerable())
+            {
+                if (type == 6) { if (n > attnAcked) { attnAcked = n; Done(0xFD, 0x20, 0, 0); Flush(); } continue; }
                 if ((status & 0x18) != 0 && s != null) s.Reset();
+                busy = true;
                 try
                 {
                     switch (type)
@@ -39,11 +64,13 @@ class Tds
                         case 3: Rpc(d); break;
                         case 14: Tm(d); break;
                         case 7: Bulk(d); break;
-                        case 6: Done(0xFD, 0x20, 0, 0); break;
                         default: throw new SqlErr(50000, "Unsupported TDS packet type " + type);
                     }
                 }
                 catch (SqlErr e) { Error(e); Done(type == 3 ? 0xFE : 0xFD, 2, 0, 0); }
+                finally { busy = false; }
+                int seen = attnSeen;
+                if (seen > attnAcked) { attnAcked = seen; ms.SetLength(0); Done(0xFD, 0x20, 0, 0); }
                 Flush();
             }
         }
