@@ -335,7 +335,7 @@ class Tds
                 case 'f': w.Write((byte)0x6D); w.Write((byte)8); break;
                 case 't': w.Write((byte)0x6F); w.Write((byte)8); break;
                 case 'g': w.Write((byte)0x24); w.Write((byte)16); break;
-                case 'd': w.Write((byte)0x6A); w.Write(DecLen(c.P)); w.Write(c.P); w.Write(c.S); break;
+                case 'd': w.Write((byte)0x6A); w.Write((byte)17); w.Write(c.P); w.Write(c.S); break;
                 case 'x': w.Write((byte)0xA5); w.Write((ushort)0xFFFF); break;
                 default: w.Write((byte)0xE7); w.Write((ushort)(c.Len > 0 ? c.Len * 2 : 0xFFFF)); w.Write(Coll); break;
             }
@@ -347,8 +347,6 @@ class Tds
             for (int i = 0; i < cols.Length; i++) WriteVal(cols[i], r[i]);
         }
     }
-
-    static byte DecLen(byte p) => (byte)(p <= 9 ? 5 : p <= 19 ? 9 : p <= 28 ? 13 : 17);
 
     void WriteVal(Col c, object v)
     {
@@ -371,7 +369,7 @@ class Tds
                     if (v == null) { w.Write((byte)0); break; }
                     var m = Math.Round((decimal)(double)v, c.S, MidpointRounding.AwayFromZero);
                     var bi = new BigInteger(Math.Abs(m) * (decimal)Math.Pow(10, c.S));
-                    var len = DecLen(c.P); var bytes = new byte[len - 1]; bi.TryWriteBytes(bytes, out _, true);
+                    const byte len = 17; var bytes = new byte[16]; bi.TryWriteBytes(bytes, out _, true);
                     w.Write(len); w.Write((byte)(m < 0 ? 0 : 1)); w.Write(bytes); break;
                 }
             case 'x': Plp(v == null ? null : v as byte[] ?? Encoding.UTF8.GetBytes(Conv.Str(v))); break;
