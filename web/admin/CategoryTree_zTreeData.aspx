@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="edoc.edoc.CategoryTree_zTreeData" %>
