@@ -88,8 +88,11 @@ class Tr
             case IIfCall c: return "(CASE WHEN " + T(c.Predicate) + " THEN " + T(c.ThenExpression) + " ELSE " + T(c.ElseExpression) + " END)";
             case FunctionCall fc: return Func(fc);
             case SelectSetVariable sv: return T(sv.Expression);
-            case SelectScalarExpression se when se.ColumnName != null:
-                return T(se.Expression) + " AS " + Q(se.ColumnName.Value);
+            case SelectScalarExpression se:
+                {
+                    var e = se.Expression is IntegerLiteral il ? "CAST(" + il.Value + " AS INTEGER)" : se.Expression is NumericLiteral nl ? "CAST(" + nl.Value + " AS REAL)" : T(se.Expression);
+                    return se.ColumnName != null ? e + " AS " + Q(se.ColumnName.Value) : se.Expression is IntegerLiteral or NumericLiteral ? e + " AS " + Q(((Literal)se.Expression).Value) : e;
+                }
             case QuerySpecification q:
                 if (q.TopRowFilter == null) return Generic(q);
                 if (q.TopRowFilter.Percent && T(q.TopRowFilter.Expression).Trim(' ', '(', ')') == "100") return Generic(q, q.TopRowFilter);
