@@ -5,7 +5,7 @@
 <p>报价单号 <asp:TextBox ID="quotecode" runat="server" /><asp:RequiredFieldValidator ID="req2" runat="server" ControlToValidate="quotecode" Display="Dynamic" ErrorMessage="*" />
 名称 <asp:TextBox ID="quotename" runat="server" /><asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="quotename" Display="Dynamic" ErrorMessage="*" />
 版本 <asp:TextBox ID="revision" runat="server" /><asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="revision" Display="Dynamic" ErrorMessage="*" /></p>
-<p>BOM ID <asp:TextBox ID="bomid" runat="server" /><asp:RequiredFieldValidator ID="fr" runat="server" ControlToValidate="bomid" Display="Dynamic" ErrorMessage="*" />
+<p>BOM ID <asp:TextBox ID="bomid" runat="server" /><asp:RequiredFieldValidator ID="fr" runat="server" ControlToValidate="bomid" Display="Dynamic" ErrorMessage="*" /><a class="pop" href="select_Product.aspx">选择BOM</a>
 产品编码 <asp:TextBox ID="productcode" runat="server" /> 产品名称 <asp:TextBox ID="productname" runat="server" /> BOM版本 <asp:TextBox ID="bomrevision" runat="server" /></p>
 <p>客户编码 <asp:TextBox ID="customercode" runat="server" /> 客户名称 <asp:TextBox ID="customername" runat="server" /> <a class="pop" href="pop_customer.aspx">选择客户</a>
 销售 <asp:TextBox ID="sellname" runat="server" /> 日期 <asp:TextBox ID="dt_quotedate" runat="server" /></p>

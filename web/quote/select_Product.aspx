@@ -5,7 +5,7 @@
 <script>
 function load() {
     $.getJSON('Pop_Bom.aspx', { t: 'get', page: 1, limit: 50, key: $('#<%= txt_key.ClientID %>').val() }, function (r) {
-        $('#rows').html($.map(r.data, function (b) { return '<tr data-id="' + b.id + '"><td>' + b.id + '</td><td>' + b.productcode + '</td><td>' + b.productname + '</td><td>' + b.revision + '</td><td>' + b.customername + '</td></tr>'; }).join(''));
+        $('#rows').html($.map(r.data, function (b) { return '<tr data-id="' + b.id + '"><td>' + b.id + '</td><td>' + b.code + '</td><td>' + b.name + '</td><td>' + b.revision + '</td><td>' + b.customername + '</td></tr>'; }).join(''));
     });
 }
 $(document).on('click', '#rows tr', function () { parent.$('#bomid').val($(this).data('id')); parent.layer.closeAll(); });
