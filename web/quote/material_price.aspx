@@ -5,7 +5,7 @@
 供应商 <asp:TextBox ID="sname" runat="server" /> 编号 <asp:TextBox ID="scode" runat="server" />
 交期 <asp:TextBox ID="leadtime" runat="server" /> 价格 <asp:TextBox ID="price" runat="server" />
 币种 <asp:DropDownList ID="ddl_currency" runat="server" /><br />
-最小量 <asp:TextBox ID="minnum" runat="server" /> 最大量 <asp:TextBox ID="maxnum" runat="server" />
+最小量 <asp:TextBox ID="minnum" runat="server" Text="0" /> 最大量 <asp:TextBox ID="maxnum" runat="server" Text="0" />
 有效期 <asp:TextBox ID="dt_pricedatefrom" runat="server" /> - <asp:TextBox ID="dt_pricedateto" runat="server" />
 运输 <asp:DropDownList ID="ddl_shipmethod" runat="server" /> 备注 <asp:TextBox ID="note" runat="server" />
 </asp:Panel>
