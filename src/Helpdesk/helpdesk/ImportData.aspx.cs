@@ -73,6 +73,7 @@ namespace helpdesk.helpdesk
 
                 case "price":
                     title = "导入物品价格和供应商关系";
+                    tablename = "purchase_supply_product";
                     break;
                  
             }
