@@ -9,7 +9,7 @@ root=$(cd "$(dirname "$0")" && pwd)
 mode=$1; dir=${2:-$root/run}; o=${PORT_OFFSET:-0}
 WEB=$((8080+o)) FCGI=$((9000+o)) SQL=$((14330+o)) SMTP=$((2525+o)) EWS=$((8025+o)) LDAP=$((3890+o))
 stop() {
-  for f in "$dir"/*.pid "$dir/ldap/slapd.pid"; do [ -f "$f" ] && kill "$(cat "$f")" 2>/dev/null; rm -f "$f"; done
+  for f in "$dir"/*.pid "$dir"/ldap/slapd.pid; do [ -f "$f" ] && { kill "$(cat "$f")" 2>/dev/null || true; rm -f "$f"; }; done
   for p in $FCGI $SQL $SMTP $WEB $LDAP; do fuser -k -n tcp $p >/dev/null 2>&1 || true; done
   sleep 1
 }

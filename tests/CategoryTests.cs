@@ -14,13 +14,6 @@ public class CategoryTests
     public CategoryTests(SiteFixture site)
     {
         this.site = site;
-        // Under Mono, System.Web (HttpRuntime) swaps in a config system that reads the runner's own .config:
-        // put back a client one reading the copy's web.config (belongs in the fixture).
-        if (System.Web.HttpRuntime.Cache != null && System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"] != null) return;
-        const System.Reflection.BindingFlags F = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static;
-        ((AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", F).GetValue(AppDomain.CurrentDomain)).ConfigurationFile = System.IO.Path.Combine(site.Site, "web.config");
-        Type t = typeof(System.Configuration.ConfigurationManager);
-        t.GetField("configSystem", F).SetValue(null, Activator.CreateInstance(t.Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
     }
     const string B = "ctl00$body$";
 

@@ -27,9 +27,15 @@ public class SiteFixture : IDisposable
     public SiteFixture()
     {
         Bash("site.sh fresh '" + Dir + "'");
-        // The direct calls read the copy's web.config as their configuration.
-        AppDomain.CurrentDomain.SetData("APP_CONFIG_FILE", Path.Combine(Site, "web.config"));
         new Browser(this).Get("login.aspx");
+        // The direct calls read the copy's web.config as their configuration. Under Mono, System.Web
+        // swaps in a config system that reads the runner's own .config once HttpRuntime is touched:
+        // touch it first, then put back a client config system reading the copy's web.config.
+        if (System.Web.HttpRuntime.Cache == null) return;
+        const System.Reflection.BindingFlags F = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static;
+        ((AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", F).GetValue(AppDomain.CurrentDomain)).ConfigurationFile = Path.Combine(Site, "web.config");
+        Type t = typeof(System.Configuration.ConfigurationManager);
+        t.GetField("configSystem", F).SetValue(null, Activator.CreateInstance(t.Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
     }
 
     public void Bash(string args)

@@ -91,7 +91,8 @@ class Tr
             case SelectScalarExpression se:
                 {
                     var e = se.Expression is IntegerLiteral il ? "CAST(" + il.Value + " AS INTEGER)" : se.Expression is NumericLiteral nl ? "CAST(" + nl.Value + " AS REAL)" : T(se.Expression);
-                    return se.ColumnName != null ? e + " AS " + Q(se.ColumnName.Value) : se.Expression is IntegerLiteral or NumericLiteral ? e + " AS " + Q(((Literal)se.Expression).Value) : e;
+                    return se.ColumnName != null ? e + " AS " + Q(se.ColumnName.Value) : se.Expression is IntegerLiteral or NumericLiteral ? e + " AS " + Q(((Literal)se.Expression).Value)
+                        : se.Expression is ColumnReferenceExpression { MultiPartIdentifier: { } mp } ? e + " AS " + Q(mp.Identifiers[^1]) : e;
                 }
             case QuerySpecification q:
                 if (q.TopRowFilter == null) return Generic(q);
