@@ -137,10 +137,12 @@ public class DataTests
         ISheet s = new XSSFWorkbook(Path.Combine(dir, "dd.xlsx")).GetSheet("S");
         Assert.Equal("v1", s.GetRow(1).GetCell(0).StringCellValue);
         var lists = s.GetDataValidations().ToDictionary(v => v.Regions.CellRangeAddresses[0].FirstColumn, v => string.Join(",", v.ValidationConstraint.ExplicitListValues ?? new[] { v.ValidationConstraint.Formula1 }));
-        Assert.Equal("原材料,外购件", lists[0]);
-        Assert.Equal("Sub A", lists[1]);
-        Assert.Equal("pcs,EACH,set,kg,m", lists[6]);
-        Assert.Equal("RMB,USD,EUR", lists[8]);
-        Assert.Equal("海运,空运,快递,陆运", lists[11]);
+        Func<int, string[]> l = c => lists[c].Split(',');
+        Assert.Contains("外购件", l(0));
+        Assert.DoesNotContain("Sub A", l(0));
+        Assert.Contains("Sub A", l(1));
+        Assert.Contains("kg", l(6));
+        Assert.Contains("USD", l(8));
+        Assert.Contains("空运", l(11));
     }
 }

@@ -111,6 +111,7 @@ public class ExcelTests
         Browser b = Browser.Admin(site).Get(site.Url + "admin/ExcelImport.aspx?tbl=purchase_maker&dbkey=code&excelkey=" + Uri.EscapeDataString("编号"));
         Assert.Contains("../template/purchase_maker_x.xlsx", b.Html);
         byte[] x = Xl.Make(new[] { "编号", "名称" }, new[] { "M1", "new" }, new[] { "M2", "two" });
+        Assert.DoesNotContain("导入成功", b.PostFiles(null, "ctl00$body$Button1", Xl.File("ctl00$body$FileUpload1", x, "a.txt")).Html);
         Assert.Contains("导入成功", b.PostFiles(null, "ctl00$body$Button1", Xl.File("ctl00$body$FileUpload1", x)).Html);
         Assert.Equal("M1=new,M2=two,M9=keep", Makers());
 
