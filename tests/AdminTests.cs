@@ -19,7 +19,7 @@ public class AdminTests
     }
 
     // A changed web.config restarts the site: wait until the new one answers.
-    void Settle() { System.Threading.Thread.Sleep(2000); new Browser(site).Get("login.aspx"); }
+    void Settle() { site.Config(null, null); }
 
     object Col(string col, int uid) { return site.Scalar("select " + col + " from users_users where uid=" + uid); }
 
@@ -42,16 +42,14 @@ public class AdminTests
     public void J4_MyProfile_in_AD_mode_warns_that_the_directory_overwrites()
     {
         AddUser("j4ad", "pw");
-        string cfg = Path.Combine(site.Site, "web.config"), old = File.ReadAllText(cfg);
         Browser b = new Browser(site).Login("j4ad", "pw");
         try
         {
-            File.WriteAllText(cfg, old.Replace("key=\"isusead\" value=\"0\"", "key=\"isusead\" value=\"1\""));
-            Settle();
+            site.Config("isusead", "1");
             b.Get("MyProfile.aspx").Post(null, "submit");
             Assert.Contains("本地更新成功", b.Html);
         }
-        finally { File.WriteAllText(cfg, old); Settle(); }
+        finally { site.Config("isusead", "0"); }
     }
 
     [Fact]

@@ -18,11 +18,9 @@ public class DirectoryTests
     public void J1_Directory_sign_in_makes_the_local_user_and_refuses_a_wrong_password()
     {
         site.Scalar("delete from users_users where username='wangwu'");
-        string cfg = Path.Combine(site.Site, "web.config"), old = File.ReadAllText(cfg);
         try
         {
-            File.WriteAllText(cfg, old.Replace("key=\"isusead\" value=\"0\"", "key=\"isusead\" value=\"1\""));
-            System.Threading.Thread.Sleep(2000);
+            site.Config("isusead", "1");
             Browser b = new Browser(site).Get("login.aspx");
             b.Post(new Dictionary<string, string> { { "txt_username", "wangwu" }, { "txt_pwd", "Ww#2024pass" } }, "Button1", false);
             Assert.Equal(System.Net.HttpStatusCode.Found, b.Status);
@@ -31,7 +29,7 @@ public class DirectoryTests
             Assert.Contains("登录失败", new Browser(site).Login("wangwu", "Ls#2024pass").Html);
             Assert.Contains("登录失败", new Browser(site).Login("nobody", "x").Html);
         }
-        finally { File.WriteAllText(cfg, old); System.Threading.Thread.Sleep(2000); new Browser(site).Get("login.aspx"); }
+        finally { site.Config("isusead", "0"); }
     }
 
     [Fact]

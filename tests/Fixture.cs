@@ -38,6 +38,26 @@ public class SiteFixture : IDisposable
         t.GetField("configSystem", F).SetValue(null, Activator.CreateInstance(t.Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
     }
 
+    Browser admin;
+
+    /// <summary>
+    /// Sets an appSettings value in the copy's web.config (null: only waits) and waits until the
+    /// restarted site reads the file: admin/Default.aspx shows a fresh company name written with it.
+    /// </summary>
+    public void Config(string key, string value)
+    {
+        string path = Path.Combine(Site, "web.config"), token = "c" + Guid.NewGuid().ToString("N"), xml = File.ReadAllText(path);
+        if (key != null) xml = Regex.Replace(xml, "key=\"" + key + "\" value=\"[^\"]*\"", "key=\"" + key + "\" value=\"" + value + "\"");
+        File.WriteAllText(path, Regex.Replace(xml, "key=\"companyname\" value=\"[^\"]*\"", "key=\"companyname\" value=\"" + token + "\""));
+        if (admin == null) admin = Browser.Admin(this);
+        for (int i = 0; i < 240; i++)
+        {
+            System.Threading.Thread.Sleep(500);
+            try { if (admin.Get("admin/Default.aspx").Html.Contains(token)) return; } catch (AggregateException) { }
+        }
+        throw new Exception("the site did not take the changed web.config");
+    }
+
     public void Bash(string args)
     {
         ProcessStartInfo psi = new ProcessStartInfo("bash", args) { WorkingDirectory = Root, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };

@@ -241,9 +241,7 @@ insert into purchase_supply_product(proid,mcode,sname,price,currency) values(@id
 
     void SendMail(string v)
     {
-        string path = Path.Combine(site.Site, "web.config");
-        File.WriteAllText(path, Regex.Replace(File.ReadAllText(path), "key=\"issendmail\" value=\"[01]\"", "key=\"issendmail\" value=\"" + v + "\""));
-        System.Threading.Thread.Sleep(3000);
+        site.Config("issendmail", v);
     }
 
     [Fact]
