@@ -38,7 +38,7 @@ if [ ! -d "$dir/site/App_Data" ]; then
   sed -i "s/127.0.0.1,14330/127.0.0.1,$SQL/; s/127.0.0.1:3890/127.0.0.1:$LDAP/" "$dir/site/web.config"
   sed -i "s/>2525</>$SMTP</; s/127.0.0.1:8025/127.0.0.1:$EWS/" "$dir/site/App_Data/email.xml"
 fi
-mkdir -p "$dir/site/bin" "$dir/site/lib"
+mkdir -p "$dir/site/bin" "$dir/site/lib" "$dir/site/temp"
 rsync -rc "$root/web/bin/" "$dir/site/bin/"
 rsync -rc "$root/node_modules/layui/dist/" "$dir/site/lib/layui/"
 rsync -c "$root/node_modules/jquery/dist/jquery.min.js" "$dir/site/lib/"

@@ -32,6 +32,7 @@ class Session : IDisposable
     {
         var c = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = Path.Combine(dir, Path.GetFileName(db) + ".db"), Pooling = false, DefaultTimeout = 60 }.ToString());
         c.Open(); Conv.Register(c);
+        c.CreateCollation("SQLCI", (a, b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '), StringComparison.OrdinalIgnoreCase));
         using var cmd = c.CreateCommand();
         cmd.CommandText = "PRAGMA busy_timeout=60000; PRAGMA journal_mode=WAL; " + Catalog;
         cmd.ExecuteNonQuery();

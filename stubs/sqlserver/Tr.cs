@@ -212,7 +212,7 @@ class Tr
         if (ident) return Q(c.ColumnIdentifier) + " integer PRIMARY KEY AUTOINCREMENT";
         var type = c.DataType == null ? "" : TypeName(c.DataType);
         var sb = new StringBuilder(Q(c.ColumnIdentifier)).Append(' ').Append(type);
-        if (Conv.Kind(type, out _, out _, out _) == 's') sb.Append(" COLLATE NOCASE");
+        if (Conv.Kind(type, out _, out _, out _) == 's') sb.Append(" COLLATE SQLCI");
         foreach (var k in c.Constraints)
             if (k is NullableConstraintDefinition { Nullable: false }) sb.Append(" NOT NULL");
             else if (k is UniqueConstraintDefinition u) sb.Append(u.IsPrimaryKey ? " PRIMARY KEY" : " UNIQUE");
