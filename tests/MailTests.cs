@@ -164,7 +164,7 @@ public class MailTests
             call.Send("j59m" + flag + "@example.com", false);
             call.Send("j59c" + flag + "@example.com", true);
         }
-        Assert.DoesNotContain(site.Mails(), m => m.Contains("@example.com") && Regex.IsMatch(m, "j59[mc]0@"));
+        Assert.DoesNotContain(site.Mails(), m => Regex.IsMatch(m, "j59[mc]0@"));
         string req = Mail("j59m1@example.com"), cancel = Mail("j59c1@example.com");
         Assert.Contains("text/calendar; method=REQUEST", req);
         Assert.Contains("METHOD:REQUEST", req);
