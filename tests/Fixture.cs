@@ -27,7 +27,7 @@ public class SiteFixture : IDisposable
     public SiteFixture()
     {
         Bash("site.sh fresh '" + Dir + "'");
-        new Browser(this).Get("login.aspx");
+        admin = Browser.Admin(this);
         // The direct calls read the copy's web.config as their configuration. Under Mono, System.Web
         // swaps in a config system that reads the runner's own .config once HttpRuntime is touched:
         // touch it first, then put back a client config system reading the copy's web.config.
@@ -49,11 +49,16 @@ public class SiteFixture : IDisposable
         string path = Path.Combine(Site, "web.config"), token = "c" + Guid.NewGuid().ToString("N"), xml = File.ReadAllText(path);
         if (key != null) xml = Regex.Replace(xml, "key=\"" + key + "\" value=\"[^\"]*\"", "key=\"" + key + "\" value=\"" + value + "\"");
         File.WriteAllText(path, Regex.Replace(xml, "key=\"companyname\" value=\"[^\"]*\"", "key=\"companyname\" value=\"" + token + "\""));
-        if (admin == null) admin = Browser.Admin(this);
         for (int i = 0; i < 240; i++)
         {
             System.Threading.Thread.Sleep(500);
-            try { if (admin.Get("admin/Default.aspx").Html.Contains(token)) return; } catch (AggregateException) { }
+            try
+            {
+                string html = admin.Get("admin/Default.aspx").Html;
+                if (html.Contains(token)) return;
+                if (html.Contains("txt_username")) admin.Login("admin", "admin123");
+            }
+            catch (AggregateException) { }
         }
         throw new Exception("the site did not take the changed web.config");
     }
