@@ -29,46 +29,40 @@ public class DBHelper
         return cmd;
     }
 
-    public int ExeNonquery(string sql, params SqlParameter[] ps)
+    /// <summary>Runs the command on an open connection of its own; its parameters are released after.</summary>
+    T Run<T>(string sql, SqlParameter[] ps, Func<SqlCommand, T> exe)
     {
         using (SqlConnection con = new SqlConnection(Helper.GetCon()))
         {
             con.Open();
             using (SqlCommand cmd = CreateCommand(con, sql, ps))
             {
-                int n = cmd.ExecuteNonQuery();
+                T r = exe(cmd);
                 cmd.Parameters.Clear();
-                return n;
+                return r;
             }
         }
+    }
+
+    public int ExeNonquery(string sql, params SqlParameter[] ps)
+    {
+        return Run(sql, ps, cmd => cmd.ExecuteNonQuery());
     }
 
     public object ExeScalar(string sql, params SqlParameter[] ps)
     {
-        using (SqlConnection con = new SqlConnection(Helper.GetCon()))
-        {
-            con.Open();
-            using (SqlCommand cmd = CreateCommand(con, sql, ps))
-            {
-                object o = cmd.ExecuteScalar();
-                cmd.Parameters.Clear();
-                return o == DBNull.Value ? null : o;
-            }
-        }
+        object o = Run(sql, ps, cmd => cmd.ExecuteScalar());
+        return o == DBNull.Value ? null : o;
     }
 
     public DataSet ExeDataSet(string sql, params SqlParameter[] ps)
     {
-        using (SqlConnection con = new SqlConnection(Helper.GetCon()))
+        return Run(sql, ps, cmd =>
         {
-            using (SqlCommand cmd = CreateCommand(con, sql, ps))
-            {
-                DataSet ds = new DataSet();
-                new SqlDataAdapter(cmd).Fill(ds);
-                cmd.Parameters.Clear();
-                return ds;
-            }
-        }
+            DataSet ds = new DataSet();
+            new SqlDataAdapter(cmd).Fill(ds);
+            return ds;
+        });
     }
 
     public SqlDataReader ExeDataReader(string sql, params SqlParameter[] ps)
