@@ -18,6 +18,7 @@ function html(nodes) {
 }
 function GetTree(id) {
     treeid = id < 0 ? 0 : id;
+    if (!treeid) $('#cur').text('根目录');
     $.getJSON('Category_Data.aspx', { types: types, showkey: $('#showkey').val() }, function (d) { $('#tree').html(html(d)); });
 }
 function act(a) {

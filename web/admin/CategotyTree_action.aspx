@@ -2,7 +2,7 @@
 <asp:Content ContentPlaceHolderID="body" runat="server">
 <asp:Panel ID="pnl_info" runat="server" Visible="false">
 <p>编码 <asp:TextBox ID="txt_catcode" runat="server" /></p>
-<asp:PlaceHolder ID="ph_role" runat="server" Visible="false"><p>角色 <asp:Label ID="lbl_roles" runat="server" /></p></asp:PlaceHolder>
+<asp:PlaceHolder ID="ph_role" runat="server" Visible="false"><p class="layui-form">角色 <asp:Label ID="lbl_roles" runat="server" /></p></asp:PlaceHolder>
 </asp:Panel>
 <asp:Panel ID="pnl_new" runat="server" Visible="false">
 <p>上级: <asp:Label ID="lbl_parent" runat="server" /></p>
