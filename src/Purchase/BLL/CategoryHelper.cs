@@ -155,7 +155,7 @@ namespace Purchase.BLL
             ddl_this.Items.Clear();
             if (ddl_parent.SelectedItem != null)
             {
-                var dt = CategoryHelper.GetProductById(int.Parse(ddl_parent.SelectedItem.Value)).Tables[0].DefaultView;
+                var dt = CategoryHelper.GetProductByPId(int.Parse(ddl_parent.SelectedItem.Value)).Tables[0].DefaultView;
                 if (dt != null)
                 {
                     ddl_this.DataTextField = "catname";

@@ -71,7 +71,7 @@ namespace edoc.admin
         {
             // Siblings of treeid, meaning all categories that share its parent, in their current
             // order.
-            string strSql = " select id,catname,pid,orderid from category where pid in (select pid from category where id=" + treeid + " and types='" + types.Replace("'", "''") + "') order by orderid asc";
+            string strSql = " select id,catname,pid,orderid from category where pid in (select pid from category where id=" + treeid + " and types='" + types.Replace("'", "''") + "') and types='" + types.Replace("'", "''") + "' order by orderid asc";
             DataSet ds = DBHelper.Instance.ExeDataSet(strSql);
             ListView1.DataSource = ds;
             ListView1.DataBind();

@@ -327,7 +327,7 @@ namespace edoc.edoc
                     // Rewrites the node and every descendant of the same types. Each occurrence of
                     // the old path is replaced, so ".3.7.9." becomes ".2.7.9." when ".3.7." moves
                     // to ".2.7.".
-                    strSql = " update category set   path=replace(path,'" + path.Replace("'", "''") + "','" + new_path.Replace("'", "''") + "') , fullcatname=replace(fullcatname,'" + fullcatname.Replace("'", "''") + "','" + new_name.Replace("'", "''") + "')  where types='" + types.Replace("'", "''") + "' and path like '" + path.Replace("'", "''") + "%' ";
+                    strSql = " update category set   path=replace(path,'" + path.Replace("'", "''") + "','" + new_path.Replace("'", "''") + "') , fullcatname='" + new_name.Replace("'", "''") + "'+substring(fullcatname," + (fullcatname.Length + 1) + ",1000)  where types='" + types.Replace("'", "''") + "' and path like '" + path.Replace("'", "''") + "%' ";
                     DBHelper.Instance.ExeNonquery(strSql);
 
                     // Written after the batch, so the moved node ends with exactly new_path.

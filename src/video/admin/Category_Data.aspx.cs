@@ -117,7 +117,7 @@ order by orderid asc   ".Replace("@@@@", "根目录").Replace("$$$$", types.Repl
                 {
                     foreach (DataRow dr_2 in drs_2)
                     {
-                        string tabID =  "{\"href\":\"#"+ dr_2[idCol]?.ToString()+"\",\"link\":\"false\", \"text\":\"" + dr_2[txtCol]?.ToString() + "\"";
+                        string tabID =  "{\"href\":\"#"+ dr_2[idCol]?.ToString()+"\",\"link\":\"false\", \"text\":" + JsonConvert.ToString(dr_2[txtCol]?.ToString());
                         treesb.Append(tabID);
 
                         if (tabel.Select(string.Format("{0}='{1}'", rela, dr_2[idCol])).Length > 0)
