@@ -36,14 +36,16 @@ public class CategoryTests
     public void J23_Tree_page_and_its_json_show_the_nested_tree()
     {
         Browser b = Browser.Admin(site);
-        int a = Add(b, 0, "A23", "t23", "CA"), c = Add(b, a, "C23", "t23", "CC"), d = Add(b, 0, "D23", "t23");
+        int a = Add(b, 0, "A23", "t23", "CA"), c = Add(b, a, "C23", "t23", "CC"), d = Add(b, 0, "D23 1/2\"", "t23");
         Assert.Contains("value=\"t23\"", b.Get("admin/CategoryTree.aspx?t=t23").Html);
         Assert.Contains("function GetTree", b.Html);
+        Assert.Contains("if (!treeid) $('#cur').text('根目录')", b.Html);
 
         JArray tree = JArray.Parse(b.Get("admin/Category_Data.aspx?types=t23&showkey=catcode").Html);
         Assert.Equal(new[] { "#-1", "#" + a, "#" + d }, tree.Select(n => (string)n["href"]));
         Assert.Equal("A23【CA】", (string)tree[1]["text"]);
         Assert.Equal("C23【CC】", (string)tree[1]["nodes"][0]["text"]);
+        Assert.Equal("D23 1/2\"【" + d + "】", (string)tree[2]["text"]);
         Assert.Null(tree[2]["nodes"]);
 
         JArray flat = JArray.Parse(b.Get("admin/CategoryTree_zTreeData.aspx?types=t23").Html);
@@ -55,22 +57,25 @@ public class CategoryTests
     public void J24_Category_add_edit_move_and_delete_keep_paths_and_full_names()
     {
         Browser b = Browser.Admin(site);
-        int m = Add(b, 0, "Metal", "t24", "M", "All Roles,bom1"), bo = Add(b, m, "Bolts", "t24"), n = Add(b, bo, "Nuts", "t24", "N");
+        int m = Add(b, 0, "Metal", "t24", "M", "All Roles,bom1"), bo = Add(b, m, "Bolts", "t24"), n = Add(b, bo, "Screws M8", "t24", "N");
         Assert.Equal("0|." + m + ".|/Metal|M|All Roles;bom1;", Row(m));
         Assert.Equal(m + "|." + m + "." + bo + ".|/Metal/Bolts|" + bo + "|", Row(bo));
 
         Assert.Contains("value='bom1' title='bom1' lay-skin=primary  checked", Act(b, "edit", m, "t24", null, null).Html);
+        Assert.Matches("class=\"layui-form\">角色 <span[^>]*><input type=checkbox", b.Html);
         Act(b, "edit", bo, "t24", new Dictionary<string, string> { { B + "txt_newfoldername2", "Screws" }, { B + "txt_catcode", "S" }, { "_roles", "bom2" } }, "btn_edit");
         Assert.Equal(m + "|." + m + "." + bo + ".|/Metal/Screws|S|bom2;", Row(bo));
-        Assert.Equal(bo + "|." + m + "." + bo + "." + n + ".|/Metal/Screws/Nuts|N|", Row(n));
+        Assert.Equal(bo + "|." + m + "." + bo + "." + n + ".|/Metal/Screws/Screws M8|N|", Row(n));
 
         int p = Add(b, 0, "Plastic", "t24");
         Act(b, "move", bo, "t24", new Dictionary<string, string> { { B + "ddl_parentname", p.ToString() } }, "btn_move");
         Assert.Equal(p + "|." + p + "." + bo + ".|/Plastic/Screws|S|bom2;", Row(bo));
-        Assert.Equal(bo + "|." + p + "." + bo + "." + n + ".|/Plastic/Screws/Nuts|N|", Row(n));
+        Assert.Equal(bo + "|." + p + "." + bo + "." + n + ".|/Plastic/Screws/Screws M8|N|", Row(n));
         Act(b, "move", bo, "t24", new Dictionary<string, string> { { B + "ddl_parentname", "0" } }, "btn_move");
         Assert.Equal("0|." + bo + ".|/Screws|S|bom2;", Row(bo));
-        Assert.Equal(bo + "|." + bo + "." + n + ".|/Screws/Nuts|N|", Row(n));
+        Assert.Equal(bo + "|." + bo + "." + n + ".|/Screws/Screws M8|N|", Row(n));
+        Act(b, "move", bo, "t24", new Dictionary<string, string> { { B + "ddl_parentname", m.ToString() } }, "btn_move");
+        Assert.Equal(bo + "|." + m + "." + bo + "." + n + ".|/Metal/Screws/Screws M8|N|", Row(n));
 
         Act(b, "del", bo, "t24", null, "btn_del");
         Assert.Contains("parent.GetTree(-1)", b.Html);
@@ -97,6 +102,7 @@ public class CategoryTests
         b.Get("admin/folder_op_order.aspx?treeid=" + y + "&types=t25");
         Assert.True(b.Html.IndexOf("X25") < b.Html.IndexOf("Y25") && b.Html.IndexOf("Y25") < b.Html.IndexOf("Z25"));
         Assert.DoesNotContain("O25", b.Html);
+        Assert.DoesNotContain("Other25", b.Get("admin/folder_op_order.aspx?treeid=" + top + "&types=t25").Html);
         b.PostTo("folder_op_order.aspx?action=order&types=t25", new Dictionary<string, string> { { "uids", z + ",," + other + ",x," + x + "," + y } });
         Assert.Equal("Z25,X25,Y25", string.Join(",", site.Table("select catname from category where pid=" + top + " order by orderid").Rows.Cast<DataRow>().Select(r => r[0])));
         Assert.Equal(3, site.Scalar("select orderid from category where id=" + y));
@@ -138,7 +144,7 @@ public class CategoryTests
         Assert.Equal(tops, d2.Items.Count);
         d2.SelectedValue = top.ToString();
         CategoryHelper.BindProduct(d2, d3);
-        Assert.NotEqual(0, d3.Items.Count);
+        Assert.Equal(sub.ToString(), Assert.Single(d3.Items.Cast<ListItem>()).Value);
         CategoryHelper.BindProduct(new DropDownList(), d3);
         Assert.Equal(0, d3.Items.Count);
     }
