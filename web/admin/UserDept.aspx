@@ -8,6 +8,7 @@
 <asp:UpdatePanel ID="pnl2" runat="server"><ContentTemplate>
 <asp:Button ID="btn_del" runat="server" Text="删除选中" OnClick="btn_del_Click" CssClass="layui-btn layui-btn-danger" OnClientClick="return confirm('删除?')" />
 <asp:LinkButton ID="lb_update_order" runat="server" OnClick="lb_update_order_Click" CssClass="layui-btn">保存排序</asp:LinkButton>
+<a class="layui-btn pop" href="../quote/export_data.aspx?types=dept" title="导出">导出</a>
 <input type="hidden" id="hf_ids" name="hf_ids" />
 <asp:ListView ID="lv_lists" runat="server" DataSourceID="sds" DataKeyNames="id">
 <LayoutTemplate><table class="layui-table"><tr><th><input type="checkbox" class="chkall" /></th><th>部门</th><th>排序</th></tr>

@@ -8,6 +8,7 @@
 </ContentTemplate></asp:UpdatePanel>
 <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate>
 <a class="layui-btn pop" href="UserEditUser.aspx" title="新用户">新用户</a>
+<a class="layui-btn pop" href="UserImportsFromAD.aspx" title="从AD导入">从AD导入</a> <a class="layui-btn pop" href="UserTb_ad.aspx" title="AD同步">AD同步</a> <a class="layui-btn pop" href="../quote/export_data.aspx?types=users" title="导出">导出</a>
 <asp:Button ID="btn_del" runat="server" Text="删除选中" OnClick="btn_del_Click" CssClass="layui-btn layui-btn-danger" OnClientClick="return confirm('删除?')" />
 共 <asp:Label ID="lbl_total" runat="server" /> 人
 <input type="hidden" id="hf_ids" name="hf_ids" />
