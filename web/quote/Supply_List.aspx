@@ -8,6 +8,7 @@
 标签 <asp:TextBox ID="txt_tags" runat="server" />
 <asp:Button ID="lb_search" runat="server" Text="搜索" CssClass="layui-btn" />
 <asp:Button ID="btn_del" runat="server" Text="删除" CssClass="layui-btn layui-btn-danger" OnClick="btn_del_Click" OnClientClick="return confirm('确定删除?')" />
+<a class="layui-btn pop" href="ImportData.aspx?types=supplylist" title="导入">导入</a> <a class="layui-btn pop" href="export_data.aspx?types=supplylist" title="导出">导出</a>
 <a class="layui-btn pop" href="Supply_Addedit.aspx" title="供应商">添加</a> <a class="layui-btn pop" href="Tags.aspx?t=supply" title="标签">标签</a></p>
 </ContentTemplate></asp:UpdatePanel>
 <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate>
