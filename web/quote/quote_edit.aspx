@@ -8,6 +8,7 @@
 <p>管理费率% <asp:TextBox ID="mgrrate" runat="server" /> 利润费率% <asp:TextBox ID="profitrate" runat="server" /> 调整费率% <asp:TextBox ID="adjustrate" runat="server" /></p>
 <p>物料费 <asp:TextBox ID="materialfee" runat="server" /> 工时费 <asp:TextBox ID="workfee" runat="server" ReadOnly="true" /> 管理费 <asp:TextBox ID="mgrfee" runat="server" ReadOnly="true" />
 利润 <asp:TextBox ID="profitfee" runat="server" ReadOnly="true" /> 调整费 <asp:TextBox ID="adjustfee" runat="server" ReadOnly="true" /> 价格 <asp:TextBox ID="price" runat="server" ReadOnly="true" /></p>
+<p><a class="pop" href="tip.aspx" title="说明">计算说明</a> <a class="pop" href="cale/cal_rate.aspx" title="费率计算">费率计算</a></p>
 </asp:Panel>
 <p><asp:Label ID="lbl_tip" runat="server" ForeColor="Red" /> 子件价格合计 <%= hf_itemprice.Value %><asp:HiddenField ID="hf_itemprice" runat="server" /></p>
 <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate>
@@ -16,6 +17,8 @@
 <asp:BoundField DataField="itemcode" HeaderText="编码" ReadOnly="true" /><asp:BoundField DataField="itemname" HeaderText="名称" ReadOnly="true" /><asp:BoundField DataField="spec" HeaderText="规格" ReadOnly="true" />
 <asp:BoundField DataField="num" HeaderText="数量" /><asp:BoundField DataField="price" HeaderText="价格" /><asp:BoundField DataField="currency" HeaderText="货币" />
 <asp:BoundField DataField="supplyname" HeaderText="供应商" /><asp:BoundField DataField="leadtime" HeaderText="交货期" />
+<asp:HyperLinkField DataNavigateUrlFields="itemcode" DataNavigateUrlFormatString="redirect.aspx?t=compareprice&amp;code={0}" Text="比价" ControlStyle-CssClass="pop" />
+<asp:TemplateField><ItemTemplate><a class="pop" title="子件价格" href="quote_price_item.aspx?code=<%# HttpUtility.UrlEncode(Eval("itemcode") + "") %>&amp;id=<%# Eval("quoteid") %>&amp;customercode=<%# HttpUtility.UrlEncode(customercode.Text) %>">子件价格</a></ItemTemplate></asp:TemplateField>
 <asp:HyperLinkField DataNavigateUrlFields="itemcode,quoteid" DataNavigateUrlFormatString="lastest_quote_his.aspx?code={0}&amp;id={1}" Text="历史报价" /></Columns>
 </asp:GridView>
 <asp:SqlDataSource ID="sds" runat="server" ConnectionString="<%$ ConnectionStrings:connectionString %>"
@@ -29,5 +32,6 @@
 <asp:Button ID="fix_price" runat="server" Text="修正价格" CssClass="layui-btn" OnClick="fix_price_Click" />
 <asp:Button ID="delete" runat="server" Text="删除" CssClass="layui-btn layui-btn-danger" OnClick="delete_Click" OnClientClick="return confirm('删除?')" />
 <a class="layui-btn" href="quote_edit_price_adjust.aspx?id=<%= id %>">调整价格</a> <a class="layui-btn" href="quote_detail.aspx?id=<%= id %>">详情</a>
+<a class="layui-btn" href="quote_edit_supply.aspx?id=<%= id %>">供应商</a>
 <a class="layui-btn" href="NextStep.aspx?t=quote&id=<%= id %>">提交审批</a></p>
 </asp:Content>
