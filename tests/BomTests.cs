@@ -114,6 +114,7 @@ public class BomTests
         Assert.Contains("上传文件扩展必须是(xlsx)文件", b.Html);
         b.PostFiles(null, "ctl00$body$btn_upload", new Dictionary<string, Tuple<string, byte[]>> { { "ctl00$body$f", Tuple.Create("bom.xlsx", x) } });
         Assert.Contains("Known part", b.Html);
+        QuoteTests.Follow(b, "query_supply_by_code.aspx?mid=", "价格说明");
         Assert.Contains("New part", b.Html);
         b.Post(null, "ctl00$body$btn_import");
         Assert.Contains("bom_addedit.aspx?id=" + id, b.Html);

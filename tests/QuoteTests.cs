@@ -231,6 +231,32 @@ insert into purchase_supply_product(proid,mcode,sname,price,currency) values(@id
         Assert.Contains("费率", b.Get("/quote/cale/cal_rate.aspx").Html);
     }
 
+    /// <summary>Follows the link on b's page whose href holds `href`, sees `text` there, and puts b back on the page.</summary>
+    internal static void Follow(Browser b, string href, string text)
+    {
+        string url = b.Url, html = b.Html;
+        Match m = Regex.Match(html, "href=\"([^\"]*" + Regex.Escape(href) + "[^\"]*)\"");
+        Assert.True(m.Success, href + " not on " + url);
+        Assert.Contains(text, b.Get(new Uri(new Uri(url), System.Net.WebUtility.HtmlDecode(m.Groups[1].Value)).ToString()).Html);
+        b.Url = url; b.Html = html;
+    }
+
+    [Fact]
+    public void Issue20_Screens_open_from_menus_and_pages()
+    {
+        Browser b = Browser.Admin(site);
+        string id = Quote(b, Code("I20")), e = "quote/quote_edit.aspx?id=" + id, s = "quote/quote_edit_supply.aspx?id=" + id, m = "quote/MaterialList.aspx", x = "export_data.aspx?types=";
+        string[] l = { "admin/Default.aspx", "admin/About_Intro.aspx", "采购报价系统", "admin/UserLists.aspx", "UserImportsFromAD.aspx", "btn_import",
+            "admin/UserLists.aspx", "UserTb_ad.aspx", "tb_user", "admin/UserLists.aspx", x + "users", "导出系统用户列表", "admin/UserDept.aspx", x + "dept", "部门列表",
+            "quote/bom_list.aspx", "quote/Param.aspx", "运输方式", "quote/Supply_List.aspx", "ImportData.aspx?types=supplylist", "导入供应商数据",
+            "quote/Supply_List.aspx", x + "supplylist", "导出供应商列表", m, "ImportData.aspx?types=productlist", "导入物料", m, "ImportData.aspx?types=price", "物品价格和",
+            m, x + "productlist", "导出物品列表", m, x + "cat", "导出物品分类", m, x + "price", "导出物品价格", e, "tip.aspx", "物料费", e, "cal_rate.aspx", "费率计算",
+            e, "t=compareprice", "添加供应商价格", e, "quote_price_item.aspx", "lastest_price", e, "quote_edit_supply.aspx", "-A", s, "t=supply", "商户编号VNR" };
+        for (int i = 0; i < l.Length; i += 3) Follow(b.Get(l[i]), l[i + 1], l[i + 2]);
+        b.Post(new Dictionary<string, string> { { "__EVENTARGUMENT", "Edit$0" } }, "__doPostBack:gv_list");
+        Follow(b, "pop_supply.aspx", "选择供应商");
+    }
+
     int User(string name)
     {
         object uid = site.Scalar("insert into users_users(username,password,displayname,email,department) values(@p,@w,@p,@p+'@example.com','QA'); select SCOPE_IDENTITY()",
