@@ -180,7 +180,7 @@ end
             conn.Close();
 
            
-            string sql2 = @"  insert into purchase_bom_items (itemcode,itemname,levels,findnumber,quantity,referencedesignator,revision,uom,mpn,manufacturer,lostrate,envprotect,bid)
+            string sql2 = @"  insert into purchase_bom_items (mcode,mname,levels,findnumber,num,referencedesignator,revision,unit,mpn,maker,lostrate,envprotect,bomid)
  select itemcode,
 (select catname from purchase_categories where code=itemcode) as itemname
 ,levels,findnumber,quantity,referencedesignator,revision,uom,mpn,manufacturer,lostrate,envprotect," + this.bid + " as bid  from temp_purchase_bom_items where  guid='"+this.hf_guid.Value.Replace("'", "''")+"' ";
