@@ -603,7 +603,7 @@ public class MailHelper
     {
         // "remarks note" names the column note, so item rows read the same "Note" column as the
         // BOM mail.
-        DataSet ds = DBHelper.Instance.ExeDataSet(" select * from purchase_quote where id=" + bid.ToString() + ";  select itemcode,itemname, quantity,uom,mpn,manufacturer,remarks note from purchase_quote_items where quoteid=" + bid.ToString() + "");
+        DataSet ds = DBHelper.Instance.ExeDataSet(" select * from purchase_quote where id=" + bid.ToString() + ";  select itemcode,itemname, num quantity,unit uom,mpn,maker manufacturer,remarks note from purchase_quote_items where quoteid=" + bid.ToString() + "");
 
 
         string tpl = System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath("~/template/Quote.htm"));
@@ -668,11 +668,11 @@ public class MailHelper
 
 
     /// <summary>
-    /// Same layout as the quote mail, built from purchase_bom and its items linked by bid.
+    /// Same layout as the quote mail, built from purchase_bom and its items linked by bomid.
     /// </summary>
     public static string GetMailContentBom(int bid)
     {
-        DataSet ds = DBHelper.Instance.ExeDataSet(" select * from purchase_bom where id=" + bid.ToString() + "; select itemcode, itemname, quantity,uom,mpn,manufacturer,note from purchase_bom_items where bid=" + bid.ToString() + "");
+        DataSet ds = DBHelper.Instance.ExeDataSet(" select * from purchase_bom where id=" + bid.ToString() + "; select mcode itemcode, mname itemname, num quantity,unit uom,mpn,maker manufacturer,note from purchase_bom_items where bomid=" + bid.ToString() + "");
 
 
         string tpl = System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath("~/template/bom.htm"));

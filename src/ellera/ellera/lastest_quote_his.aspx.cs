@@ -21,7 +21,7 @@ top 8
 purchase_quote_items.supplyname,
 purchase_quote_items.Price,
 purchase_quote_items.Currency,
-purchase_quote_items.quantity,
+purchase_quote_items.num quantity,
 customername,
 productname,
  QuoteDate
