@@ -98,7 +98,7 @@ public class BomTests
     public void J41_Items_imported_from_workbook_add_unknown_materials()
     {
         Browser b = Browser.Admin(site);
-        string id = Add(b, Code("J41"), "1"), known = Code("K"), unknown = Code("U");
+        string id = Add(b, Code("J41"), "1", "F1"), known = Code("K"), unknown = Code("U");
         site.Scalar("insert into purchase_categories(catname,code,iscat) values('Known part',@p,0)", new SqlParameter("@p", known));
         var wb = new XSSFWorkbook();
         var sh = wb.CreateSheet("bom");
@@ -118,8 +118,12 @@ public class BomTests
         b.Post(null, "ctl00$body$btn_import");
         Assert.Contains("bom_addedit.aspx?id=" + id, b.Html);
         Assert.Equal("New part", S("select catname from purchase_categories where code=@p", unknown));
-        Assert.Equal("Known part", S("select itemname from purchase_bom_items where itemcode=@p", known));
-        Assert.Equal(2, (int)S("select count(*) from purchase_bom_items where bid=@p", int.Parse(id)));
+        var rows = JArray.Parse(b.Get("/quote/bom_addedit.aspx?t=getchild&id=" + id).Html).Select(r => r["mcode"] + " " + r["mname"] + " " + r["num"] + " " + r["unit"] + " " + r["maker"]);
+        Assert.Equal(new[] { "F1 NF1 2 pcs ", known + " Known part 4 EA Acme", unknown + " New part 2 EA Acme" }, rows);
+        string nid = b.Get("/quote/ajax/bom_fz.aspx?bomid=" + id + "&revision=2").Html;
+        Assert.Equal(3, (int)S("select count(*) from purchase_bom_items where bomid=@p", int.Parse(nid)));
+        b.Get("/quote/bom_list.aspx?t=del&ids=" + id + "," + nid);
+        Assert.Equal(0, (int)S("select count(*) from purchase_bom_items where mcode=@p", known));
     }
 
     [Fact]
@@ -177,6 +181,7 @@ public class BomTests
             Assert.Contains("X-Stub-To: " + u1 + "@example.com", mail);
             string body = Encoding.UTF8.GetString(Convert.FromBase64String(Regex.Replace(Regex.Split(mail, "\r?\n\r?\n", RegexOptions.None)[1], @"\s", "")));
             Assert.Contains(code, body);
+            Assert.Contains("<td>M1</td><td>NM1</td><td>2.0000</td><td>pcs</td>", body);
 
             string qc = Code("Q");
             site.Scalar("insert into purchase_quote(quotecode,revision,isdraft,auditstatus,waituid) values(@p,1,0,0,@u)", new SqlParameter("@p", qc), new SqlParameter("@u", uid1));

@@ -33,7 +33,7 @@ insert into purchase_material(code,name,price,currency,supplycode,supplyname) va
 insert into purchase_bom(productcode,productname,revision,customercode,customername) values(@p,'Prod ' + @p,1,@p,'Cust ' + @p);
 declare @id int; set @id = SCOPE_IDENTITY();
 insert into purchase_bom_items(bomid,mcode,mname,num) values(@id,@a,'Bolt',4);
-insert into purchase_bom_items(bomid,mcode,mname,num) values(@id,@b,'Chip',10);
+insert into purchase_bom_items(bomid,mcode,mname,num,unit) values(@id,@b,'Chip',10,'kg');
 select @id", new SqlParameter("@p", p), new SqlParameter("@a", p + "-A"), new SqlParameter("@b", p + "-B"), new SqlParameter("@c", p + "-C")));
     }
 
@@ -206,7 +206,7 @@ select @id", new SqlParameter("@p", p), new SqlParameter("@a", p + "-A"), new Sq
         Assert.Equal("0", b.Get("/quote/ajax/lastest_price.aspx?code=" + p + "-A&id=" + id + "&customercode=" + p).Html);
         b.Get("/quote/lastest_quote_his.aspx?code=" + p + "-B&id=0");
         Assert.Contains("Sup " + p, b.Html);
-        Assert.Contains("Cust " + p, b.Html);
+        Assert.Contains("<td>10.0000</td><td>Cust " + p, b.Html);
 
         int mid = Convert.ToInt32(site.Scalar(@"insert into purchase_categories(catname,code,iscat,price,currency,supplyname) values('Part',@p,0,5,'RMB','Default '+@p);
 declare @id int; set @id = SCOPE_IDENTITY();
@@ -269,7 +269,7 @@ insert into purchase_supply_product(proid,mcode,sname,price,currency) values(@id
             string body = Encoding.UTF8.GetString(Convert.FromBase64String(Regex.Replace(Regex.Split(mail, "\r?\n\r?\n")[1], @"\s", "")));
             Assert.Contains("<td>" + p + "</td>", body);
             Assert.Contains("251.84", body);
-            Assert.Contains(p + "-B", body);
+            Assert.Contains("<td>" + p + "-B</td><td>Chip</td><td>10.0000</td><td>kg</td>", body);
         }
         finally { SendMail("0"); }
     }
