@@ -47,8 +47,9 @@ public class DataTests
 
         string p2 = site.Scalar("select id from purchase_categories where code='P2'").ToString();
         site.Scalar("delete from purchase_supply_product; insert into purchase_supply_product(proid,scode) values(0,'OLD')");
-        Assert.Contains("导入成功", Import(b, "price", false, new[] { "物品编号", "P2", "供应商编号Vnr", "S2", "价格", "1.5", "货币", "RMB" }).Html);
-        Assert.Equal("OLD==0=,S2=Two=" + p2 + "=1.5", Col("select scode, sname, proid, cast(price as float) from purchase_supply_product order by id"));
+        Assert.Contains("导入成功", Import(b, "price", false, new[] { "物品编号", "P2", "供应商编号Vnr", "S2", "价格", "1.5", "货币", "RMB" },
+            new[] { "物品编号", "P9", "供应商编号Vnr", "S2", "价格", "9" }, new[] { "物品编号", "P2", "供应商编号Vnr", "S9", "价格", "2" }).Html);
+        Assert.Equal("OLD==0=,S2=Two=" + p2 + "=1.5,S9==" + p2 + "=2", Col("select scode, sname, proid, cast(price as float) from purchase_supply_product order by id"));
         Assert.Contains("导入成功", Import(b, "price", true, new[] { "物品编号", "P2", "供应商编号Vnr", "S2", "价格", "3" }).Html);
         Assert.Equal("S2=3", Col("select scode, cast(price as float) from purchase_supply_product"));
     }

@@ -329,17 +329,12 @@ namespace helpdesk.helpdesk
                 code = dr["物品编号"].ToString();
 
                 DataRow[] drs = idTable.Select("code='"+code+"'");
-                if (drs.Length > 0)
-                {
-                    proid = int.Parse(drs[0]["id"].ToString());
-                }
+                if (drs.Length == 0) continue;
+                proid = int.Parse(drs[0]["id"].ToString());
 
                 scode = dr["供应商编号Vnr"].ToString();
                 DataRow[] drss = supplyTable.Select("supplycode='" + scode + "'");
-                if (drss.Length > 0)
-                {
-                    sname = drss[0]["supplyname"].ToString();
-                }
+                sname = drss.Length > 0 ? drss[0]["supplyname"].ToString() : "";
                 
                 price = dr["价格"].ToString().Trim();
                 if (price == "" || price == "na") { price = "0"; }
