@@ -59,6 +59,9 @@ public class DataTests
     {
         site.Scalar("insert into purchase_supply(supplycode,supplyname) values('SX','Export Co')");
         var first = new Dictionary<string, string> { { "supplylist", "ID=供应商名称" }, { "productlist", "物料分类=ProId" }, { "users", "UID=登录名" }, { "dept", "id=部门名称" }, { "cat", "一级分类=二级分类" }, { "price", "供应商编号Vnr=供应商名称" } };
+        site.Scalar(@"insert into purchase_categories(catname,parentid,iscat) values('J56C',0,1); declare @c int; set @c = SCOPE_IDENTITY();
+insert into purchase_categories(catname,parentid,iscat) values('J56a',@c,1); insert into purchase_categories(catname,parentid,iscat) values('J56b',@c,1);
+insert into purchase_categories(catname,parentid,iscat,code) values('J56m',@c,0,'J56P')");
         Browser b = Browser.Admin(site);
         foreach (var kv in first)
         {
@@ -68,6 +71,7 @@ public class DataTests
             Assert.Equal(kv.Value, rows[0][0] + "=" + rows[0][1]);
             if (kv.Key == "supplylist") Assert.Contains(rows, r => r.Contains("Export Co"));
             if (kv.Key == "users") Assert.Contains(rows, r => r.Contains("admin"));
+            if (kv.Key == "productlist") Assert.Single(rows, r => r.Contains("J56P"));
         }
         Assert.Contains("login.aspx", new Browser(site).Get(site.Url + "quote/export_data.aspx?types=dept", false).Location);
     }

@@ -119,7 +119,7 @@ note as 商户备注
  P.note AS 备注
 
  FROM purchase_categories P 
- left Join v_cat
+ left Join (select distinct Cat1Id, Cat1Name from v_cat) v_cat
  on P.parentid=v_cat.Cat1Id   where iscat=0      order by  Cat1Name asc , p.code asc ,p.catname asc 
 
 ";
