@@ -69,7 +69,7 @@ public class QuoteModuleTests
     [Fact]
     public void J30_Material_price_added_made_default_and_deleted()
     {
-        int mid = Insert("insert into purchase_material(code,name,price,supplycode,supplyname,currency) values('J30M','J30mat',10,'OLD','OldSup','RMB')");
+        int mid = Insert("insert into purchase_material(code,name,price,supplycode,supplyname,currency,pricenote) values('J30M','J30mat',10,'OLD','OldSup','RMB','OldNote')");
         Browser b = Browser.Admin(site).Get("quote/material_price.aspx?id=" + mid);
         b.Post(D("sname", "NewSup", "scode", "NEW", "price", "8", "minnum", "1", "maxnum", "100", "leadtime", "7d", "dt_pricedatefrom", "2024-01-01", "ddl_currency", "USD"), B + "btn_add");
         Assert.Contains("NewSup", b.Html);
@@ -78,10 +78,11 @@ public class QuoteModuleTests
         var m = site.Table("select price,supplyname,supplycode,currency from purchase_material where id=" + mid).Rows[0];
         Assert.Equal(new object[] { 8m, "NewSup", "NEW", "USD" }, new[] { Convert.ToDecimal(m[0]), m[1], m[2], m[3] });
         Assert.Equal(10m, Convert.ToDecimal(site.Scalar("select price from purchase_hisprice where matid=@p0 and supplyname='OldSup'", new SqlParameter("@p0", mid))));
-        var sp = site.Table("select id,sname,price from purchase_supply_product where proid=" + mid);
+        var sp = site.Table("select id,sname,price,note from purchase_supply_product where proid=" + mid);
         Assert.Equal(1, sp.Rows.Count);
         Assert.Equal("OldSup", sp.Rows[0][1]);
         Assert.Equal(10m, Convert.ToDecimal(sp.Rows[0][2]));
+        Assert.Equal("OldNote", sp.Rows[0][3]);
         b.Get("quote/material_price.aspx?t=del&id=" + sp.Rows[0][0]);
         Assert.Equal(0, Id("select count(*) from purchase_supply_product where proid=@p0", mid));
     }

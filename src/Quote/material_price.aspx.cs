@@ -58,8 +58,8 @@ namespace Quote
 
 
                     // The demoted default keeps code, price, currency, lead time, ship method and
-                    // note. Its min/max quantity and price dates stay empty.
-                    strSql = " insert into purchase_supply_product(proid,mcode,scode,sname,price,currency,leadtime,shipmethod,note)  select id,code,supplycode, supplyname,price,currency,leadtime,shipmethod,note from purchase_material where id=" + theid;
+                    // price note. Its min/max quantity and price dates stay empty.
+                    strSql = " insert into purchase_supply_product(proid,mcode,scode,sname,price,currency,leadtime,shipmethod,note)  select id,code,supplycode, supplyname,price,currency,leadtime,shipmethod,pricenote from purchase_material where id=" + theid;
                     DBHelper.Instance.ExeNonquery(strSql);
 
 
