@@ -54,7 +54,7 @@ public class QuoteModuleTests
     [Fact]
     public void J29_Materials_searched_paged_and_deleted()
     {
-        for (int i = 0; i < 23; i++) Insert("insert into purchase_material(code,name,spec,supplyname,maker,price) values(@p0,'J29mat','','','',1)", "J29-" + i);
+        for (int i = 0; i < 23; i++) Insert("insert into purchase_material(code,name,price) values(@p0,'J29mat',1)", "J29-" + i);
         Browser b = Browser.Admin(site).Get("quote/MaterialList.aspx");
         b.Post(D("txt_key", "J29mat"), B + "lb_search");
         Assert.Equal(20, Rows(b.Html));
