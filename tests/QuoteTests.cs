@@ -38,10 +38,10 @@ select @id", new SqlParameter("@p", p), new SqlParameter("@a", p + "-A"), new Sq
     }
 
     /// <summary>A new quote through quote_add.aspx: work 2 h × 50, rates 5/10/3 %, tooling 30. Its id, or null.</summary>
-    static string Add(Browser b, int bom, string code, string rev = "1")
+    static string Add(Browser b, int bom, string code, string rev = "1", string tax = "13")
     {
         b.Get("/quote/quote_add.aspx").Post(F("bomid", bom.ToString()), "ctl00$body$btn_read");
-        b.Post(F("quotecode", code, "quotename", "N " + code, "revision", rev, "quantity", "100", "tax", "13", "workhour", "2", "toolingcost", "30", "adjustrate", "3"), "ctl00$body$btn_save");
+        b.Post(F("quotecode", code, "quotename", "N " + code, "revision", rev, "quantity", "100", "tax", tax, "workhour", "2", "toolingcost", "30", "adjustrate", "3"), "ctl00$body$btn_save");
         Match m = Regex.Match(b.Html, @"quote_edit\.aspx\?id=(\d+)");
         return m.Success ? m.Groups[1].Value : null;
     }
@@ -64,7 +64,7 @@ select @id", new SqlParameter("@p", p), new SqlParameter("@a", p + "-A"), new Sq
     {
         Browser b = Browser.Admin(site);
         var f = b.Get("/quote/quote_add.aspx").Fields();
-        Assert.Equal(new[] { "5", "10", "0", "50" }, new[] { "mgrrate", "profitrate", "adjustrate", "workprice" }.Select(k => f["ctl00$body$" + k]));
+        Assert.Equal(new[] { "5", "10", "0", "50", "0", "0", "0" }, new[] { "mgrrate", "profitrate", "adjustrate", "workprice", "tax", "workhour", "toolingcost" }.Select(k => f["ctl00$body$" + k]));
         Assert.Contains("系统未检测到BOM单据", b.Post(F("bomid", "999999"), "ctl00$body$btn_read").Html);
 
         string p = Code("J46"), id = Quote(b, p);
@@ -78,6 +78,8 @@ select @id", new SqlParameter("@p", p), new SqlParameter("@a", p + "-A"), new Sq
 
         Assert.Null(Add(b, Bom(p + "x"), p));
         Assert.Contains("同版本的报价单号已经存在", b.Html);
+        Assert.Null(Add(b, Bom(p + "t"), p + "t", tax: ""));
+        Assert.Equal(0, site.Scalar("select count(*) from purchase_quote where quotecode=@p", new SqlParameter("@p", p + "t")));
     }
 
     [Fact]

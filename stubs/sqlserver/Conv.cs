@@ -135,8 +135,15 @@ static class Conv
         }
     }
 
-    static void Fail(object v, string type) =>
-        throw new SqlErr(245, $"Conversion failed when converting the value '{Str(v)}' to data type {type}.");
+    /// <summary>The last conversion error of this thread, so that one raised inside SQLite keeps its number (Session.Wrap).</summary>
+    [ThreadStatic] public static SqlErr Last;
+
+    static void Fail(object v, string type) => throw (Last = Kind(type, out _, out _, out _) switch
+    {
+        'd' or 'f' => new SqlErr(8114, $"Error converting data type varchar to {(type.StartsWith("f") || type.StartsWith("r") ? "float" : "numeric")}."),
+        't' => new SqlErr(241, "Conversion failed when converting date and/or time from character string."),
+        _ => new SqlErr(245, $"Conversion failed when converting the varchar value '{Str(v)}' to data type {type.Split('_')[0]}.")
+    });
 
     public static long Oid(string name)
     {

@@ -57,6 +57,7 @@ class Session : IDisposable
     static T Wrap<T>(Func<T> f)
     {
         try { return f(); }
+        catch (SqliteException e) when (Conv.Last is SqlErr x && e.Message.Contains(x.Message)) { Conv.Last = null; throw x; }
         catch (SqliteException e)
         {
             var m = e.Message;

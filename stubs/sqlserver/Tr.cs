@@ -222,12 +222,13 @@ class Tr
 
     string CreateTable(CreateTableStatement c)
     {
-        var name = T(c.SchemaObjectName); var defs = new List<string>(); var dates = new List<string>(); string identCol = null;
+        var name = T(c.SchemaObjectName); var defs = new List<string>(); var typed = new List<(string, string)>(); string identCol = null;
         foreach (var col in c.Definition.ColumnDefinitions)
         {
             defs.Add(ColDef(col, out var id));
             if (id) identCol = col.ColumnIdentifier.Value;
-            if (col.DataType != null && Conv.Kind(TypeName(col.DataType), out _, out _, out _) == 't') dates.Add(Q(col.ColumnIdentifier));
+            else if (col.DataType != null && Conv.Kind(TypeName(col.DataType), out _, out _, out _) is 'i' or 'l' or 'b' or 'd' or 'f' or 't')
+                typed.Add((Q(col.ColumnIdentifier), TypeName(col.DataType)));
         }
         foreach (var k in c.Definition.TableConstraints.OfType<UniqueConstraintDefinition>())
         {
@@ -236,12 +237,14 @@ class Tr
             defs.Add((k.IsPrimaryKey ? "PRIMARY KEY (" : "UNIQUE (") + string.Join(", ", cols.Select(Q)) + ")");
         }
         var sql = "CREATE TABLE " + name + " (" + string.Join(", ", defs) + ")";
-        if (dates.Count > 0)
+        // Inserted and updated values are converted to their column's type as SQL Server does: a value that does
+        // not convert raises its error (Conv.Cast) and the statement writes nothing.
+        if (typed.Count > 0)
         {
-            var set = string.Join(", ", dates.Select(d => d + " = tsql_dt(" + d + ")"));
+            var set = string.Join(", ", typed.Select(t => t.Item1 + " = tsql_cast(" + t.Item1 + ", '" + t.Item2 + "', NULL)"));
             var tn = c.SchemaObjectName.BaseIdentifier.Value;
             sql += $"; CREATE TRIGGER {Q(tn + "__dti")} AFTER INSERT ON {name} BEGIN UPDATE {name} SET {set} WHERE rowid = NEW.rowid; END"
-                 + $"; CREATE TRIGGER {Q(tn + "__dtu")} AFTER UPDATE OF {string.Join(", ", dates)} ON {name} BEGIN UPDATE {name} SET {set} WHERE rowid = NEW.rowid; END";
+                 + $"; CREATE TRIGGER {Q(tn + "__dtu")} AFTER UPDATE OF {string.Join(", ", typed.Select(t => t.Item1))} ON {name} BEGIN UPDATE {name} SET {set} WHERE rowid = NEW.rowid; END";
         }
         return sql;
     }

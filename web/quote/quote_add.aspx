@@ -10,9 +10,9 @@
 <p>客户编码 <asp:TextBox ID="customercode" runat="server" /> 客户名称 <asp:TextBox ID="customername" runat="server" /> <a class="pop" href="pop_customer.aspx">选择客户</a>
 销售 <asp:TextBox ID="sellname" runat="server" /> 日期 <asp:TextBox ID="dt_quotedate" runat="server" /></p>
 <p>数量 <asp:TextBox ID="quantity" runat="server" /><asp:RequiredFieldValidator ID="xx" runat="server" ControlToValidate="quantity" Display="Dynamic" ErrorMessage="*" />
-<asp:DropDownList ID="ddl_piece" runat="server" /> 税率 <asp:TextBox ID="tax" runat="server" /></p>
+<asp:DropDownList ID="ddl_piece" runat="server" /> 税率 <asp:TextBox ID="tax" runat="server" Text="0" /></p>
 <p>管理费率% <asp:TextBox ID="mgrrate" runat="server" /> 利润费率% <asp:TextBox ID="profitrate" runat="server" /> 调整费率% <asp:TextBox ID="adjustrate" runat="server" />
-工时费用 <asp:TextBox ID="workprice" runat="server" /> 工时 <asp:TextBox ID="workhour" runat="server" /> 模具费 <asp:TextBox ID="toolingcost" runat="server" /></p>
+工时费用 <asp:TextBox ID="workprice" runat="server" /> 工时 <asp:TextBox ID="workhour" runat="server" Text="0" /> 模具费 <asp:TextBox ID="toolingcost" runat="server" Text="0" /></p>
 <p>备注 <asp:TextBox ID="note" runat="server" TextMode="MultiLine" /></p>
 </asp:Panel>
 <asp:PlaceHolder ID="ph_read" runat="server"><p>填写BOM ID后读取BOM</p></asp:PlaceHolder>
