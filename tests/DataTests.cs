@@ -47,8 +47,9 @@ public class DataTests
 
         string p2 = site.Scalar("select id from purchase_categories where code='P2'").ToString();
         site.Scalar("delete from purchase_supply_product; insert into purchase_supply_product(proid,scode) values(0,'OLD')");
-        Assert.Contains("导入成功", Import(b, "price", false, new[] { "物品编号", "P2", "供应商编号Vnr", "S2", "价格", "1.5", "货币", "RMB" }).Html);
-        Assert.Equal("OLD==0=,S2=Two=" + p2 + "=1.5", Col("select scode, sname, proid, cast(price as float) from purchase_supply_product order by id"));
+        Assert.Contains("导入成功", Import(b, "price", false, new[] { "物品编号", "P2", "供应商编号Vnr", "S2", "价格", "1.5", "货币", "RMB" },
+            new[] { "物品编号", "P9", "供应商编号Vnr", "S2", "价格", "9" }, new[] { "物品编号", "P2", "供应商编号Vnr", "S9", "价格", "2" }).Html);
+        Assert.Equal("OLD==0=,S2=Two=" + p2 + "=1.5,S9==" + p2 + "=2", Col("select scode, sname, proid, cast(price as float) from purchase_supply_product order by id"));
         Assert.Contains("导入成功", Import(b, "price", true, new[] { "物品编号", "P2", "供应商编号Vnr", "S2", "价格", "3" }).Html);
         Assert.Equal("S2=3", Col("select scode, cast(price as float) from purchase_supply_product"));
     }
@@ -58,6 +59,9 @@ public class DataTests
     {
         site.Scalar("insert into purchase_supply(supplycode,supplyname) values('SX','Export Co')");
         var first = new Dictionary<string, string> { { "supplylist", "ID=供应商名称" }, { "productlist", "物料分类=ProId" }, { "users", "UID=登录名" }, { "dept", "id=部门名称" }, { "cat", "一级分类=二级分类" }, { "price", "供应商编号Vnr=供应商名称" } };
+        site.Scalar(@"insert into purchase_categories(catname,parentid,iscat) values('J56C',0,1); declare @c int; set @c = SCOPE_IDENTITY();
+insert into purchase_categories(catname,parentid,iscat) values('J56a',@c,1); insert into purchase_categories(catname,parentid,iscat) values('J56b',@c,1);
+insert into purchase_categories(catname,parentid,iscat,code) values('J56m',@c,0,'J56P')");
         Browser b = Browser.Admin(site);
         foreach (var kv in first)
         {
@@ -67,6 +71,7 @@ public class DataTests
             Assert.Equal(kv.Value, rows[0][0] + "=" + rows[0][1]);
             if (kv.Key == "supplylist") Assert.Contains(rows, r => r.Contains("Export Co"));
             if (kv.Key == "users") Assert.Contains(rows, r => r.Contains("admin"));
+            if (kv.Key == "productlist") Assert.Single(rows, r => r.Contains("J56P"));
         }
         Assert.Contains("login.aspx", new Browser(site).Get(site.Url + "quote/export_data.aspx?types=dept", false).Location);
     }
