@@ -189,6 +189,25 @@ public class QuoteModuleTests
     }
 
     [Fact]
+    public void Lists_search_made_on_page_2_shows_its_first_page()
+    {
+        Browser b = Browser.Admin(site);
+        foreach (string l in new[] { "admin/Query.aspx productname btn_search purchase_bom(productname)", "quote/bom_list.aspx txt_productname lb_search purchase_bom(productname)",
+            "quote/quote_list.aspx txt_productname lb_search purchase_quote(productname)", "quote/MaterialList.aspx txt_key lb_search purchase_material(code,spec,supplyname,maker,name)",
+            "quote/Supply_List.aspx txt_supplyname lb_search purchase_supply(supplyname)", "quote/Customer_List.aspx txt_name lb_search purchase_customer(name)",
+            "quote/Maker_List.aspx txt_name btn_search purchase_maker(name)", "admin/UserLists.aspx txt_username lb_search users_users(username)" })
+        {
+            string[] a = l.Split(' ');
+            string p = a[0][0] == 'a' ? "ctl00$ContentPlaceHolder1$" : B;
+            for (int i = 0; i < 22; i++) Insert("insert into " + a[3] + " values(" + (a[3].Contains("spec") ? "'','','','',@p0)" : "@p0)"), (i < 2 ? "L16x" : "L16o") + i);
+            b.Get(a[0]).Post(null, "__doPostBack:" + p + "DataPager1$ctl00$ctl01");
+            Assert.Contains("<span>2</span>", b.Html);
+            b.Post(new Dictionary<string, string> { { p + a[1], "L16x" } }, p + a[2]);
+            Assert.Contains("L16x1<", b.Html);
+        }
+    }
+
+    [Fact]
     public void J35_Parameter_added_to_its_type_with_order()
     {
         Browser b = Browser.Admin(site).Get("quote/Param.aspx?types=shipmethod");

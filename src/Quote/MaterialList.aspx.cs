@@ -78,6 +78,7 @@ namespace Quote
 
             protected void lb_search_Click(object sender, EventArgs e)
             {
+                DataPager1.SetPageProperties(0, DataPager1.PageSize, false);
                 Bind();
             }
 

@@ -182,11 +182,13 @@ from  purchase_quote
 
             protected void ddl_status_SelectedIndexChanged(object sender, EventArgs e)
             {
+                DataPager1.SetPageProperties(0, DataPager1.PageSize, false);
                 Bind();
             }
 
             protected void lb_search_Click(object sender, EventArgs e)
             {
+                DataPager1.SetPageProperties(0, DataPager1.PageSize, false);
                 Bind();
             }
 

@@ -52,6 +52,11 @@ namespace Quote
                 return string.Join(",", list);
             }
 
+            protected void lb_search_Click(object sender, EventArgs e)
+            {
+                DataPager1.SetPageProperties(0, DataPager1.PageSize, true);
+            }
+
             protected void SqlDataSource1_Selected(object sender, SqlDataSourceStatusEventArgs e)
             {
                 // For a select, AffectedRows is the number of rows returned, and that is shown as

@@ -3,7 +3,7 @@
 产品编号 <asp:TextBox ID="productcode" runat="server" /> 产品名称 <asp:TextBox ID="productname" runat="server" /> 设计人 <asp:TextBox ID="designname" runat="server" /><br />
 报价编号 <asp:TextBox ID="quotecode" runat="server" /> 报价名称 <asp:TextBox ID="quotename" runat="server" /> 销售 <asp:TextBox ID="sellname" runat="server" /><br />
 客户编号 <asp:TextBox ID="customercode" runat="server" /> 客户名称 <asp:TextBox ID="customername" runat="server" />
-<asp:Button ID="btn_search" runat="server" Text="搜索" CssClass="layui-btn" />
+<asp:Button ID="btn_search" runat="server" Text="搜索" CssClass="layui-btn" OnClick="btn_search_Click" />
 共 <asp:Label ID="lbl_total" runat="server" /> 条
 <asp:ListView ID="lv_lists" runat="server" DataSourceID="SqlDataSource1">
 <LayoutTemplate><table class="layui-table"><tr><th>产品编号</th><th>产品名称</th><th>版本</th><th>设计人</th><th>客户编号</th><th>客户名称</th><th>报价编号</th><th>报价名称</th><th>销售</th><th>报价</th></tr>

@@ -4,7 +4,7 @@
 编号 <asp:TextBox ID="txt_id" runat="server" /> 姓名 <asp:TextBox ID="txt_username" runat="server" />
 邮箱 <asp:TextBox ID="txt_email" runat="server" /> 电话 <asp:TextBox ID="txt_tel" runat="server" />
 部门 <asp:DropDownList ID="ddl_dept" runat="server" />
-<asp:Button ID="lb_search" runat="server" Text="搜索" CssClass="layui-btn" />
+<asp:Button ID="lb_search" runat="server" Text="搜索" CssClass="layui-btn" OnClick="lb_search_Click" />
 </ContentTemplate></asp:UpdatePanel>
 <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate>
 <a class="layui-btn pop" href="UserEditUser.aspx" title="新用户">新用户</a>

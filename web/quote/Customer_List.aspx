@@ -5,7 +5,7 @@
 <p>客户号 <asp:TextBox ID="txt_customercode" runat="server" /> 名称 <asp:TextBox ID="txt_name" runat="server" />
 地址 <asp:TextBox ID="txt_address" runat="server" /> 联系人 <asp:TextBox ID="txt_contactname" runat="server" />
 电话 <asp:TextBox ID="txt_contacttel" runat="server" /> 付款方式 <asp:TextBox ID="txt_paytype" runat="server" />
-<asp:Button ID="lb_search" runat="server" Text="搜索" CssClass="layui-btn" />
+<asp:Button ID="lb_search" runat="server" Text="搜索" CssClass="layui-btn" OnClick="lb_search_Click" />
 <asp:Button ID="btn_del" runat="server" Text="删除" CssClass="layui-btn layui-btn-danger" OnClick="btn_del_Click" OnClientClick="return confirm('确定删除?')" />
 <a class="layui-btn pop" href="customer_addedit.aspx" title="客户">添加</a></p>
 </ContentTemplate></asp:UpdatePanel>

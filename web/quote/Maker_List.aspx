@@ -5,7 +5,7 @@
 名称 <asp:TextBox ID="txt_name" runat="server" /><asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txt_name" ErrorMessage="必填" Display="Dynamic" />
 全称 <asp:TextBox ID="txt_fullname" runat="server" /> 备注 <asp:TextBox ID="txt_note" runat="server" />
 <asp:Button ID="btn_save" runat="server" Text="添加" CssClass="layui-btn" OnClick="btn_save_Click" />
-<asp:Button ID="btn_search" runat="server" Text="搜索" CssClass="layui-btn" CausesValidation="false" /></p>
+<asp:Button ID="btn_search" runat="server" Text="搜索" CssClass="layui-btn" CausesValidation="false" OnClick="btn_search_Click" /></p>
 </ContentTemplate></asp:UpdatePanel>
 <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate>
 <p>共 <asp:Label ID="lbl_total" runat="server" /> 条</p>

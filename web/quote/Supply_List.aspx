@@ -6,7 +6,7 @@
 联系人 <asp:TextBox ID="txt_contactname" runat="server" /> 手机 <asp:TextBox ID="txt_mobile" runat="server" />
 等级 <asp:DropDownList ID="ddl_levels" runat="server"><asp:ListItem Value="">全部</asp:ListItem><asp:ListItem>A</asp:ListItem><asp:ListItem>B</asp:ListItem><asp:ListItem>C</asp:ListItem></asp:DropDownList>
 标签 <asp:TextBox ID="txt_tags" runat="server" />
-<asp:Button ID="lb_search" runat="server" Text="搜索" CssClass="layui-btn" />
+<asp:Button ID="lb_search" runat="server" Text="搜索" CssClass="layui-btn" OnClick="lb_search_Click" />
 <asp:Button ID="btn_del" runat="server" Text="删除" CssClass="layui-btn layui-btn-danger" OnClick="btn_del_Click" OnClientClick="return confirm('确定删除?')" />
 <a class="layui-btn pop" href="Supply_Addedit.aspx" title="供应商">添加</a> <a class="layui-btn pop" href="Tags.aspx?t=supply" title="标签">标签</a></p>
 </ContentTemplate></asp:UpdatePanel>

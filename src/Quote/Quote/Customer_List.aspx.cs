@@ -36,6 +36,11 @@ namespace Quote.Quote
             lv_lists.DataBind();
         }
 
+        protected void lb_search_Click(object sender, EventArgs e)
+        {
+            DataPager1.SetPageProperties(0, DataPager1.PageSize, true);
+        }
+
         protected void SqlDataSource1_Selected(object sender, SqlDataSourceStatusEventArgs e)
         {
             lbl_total.Text = e.AffectedRows.ToString();

@@ -60,6 +60,10 @@ namespace ServiceDesk.Admin
             DBHelper.Instance.ExeNonquery(sql);
             lv_lists.DataBind();
         }
+        protected void lb_search_Click(object sender, EventArgs e)
+        {
+            DataPager1.SetPageProperties(0, DataPager1.PageSize, true);
+        }
         protected void SqlDataSource1_Selected(object sender, SqlDataSourceStatusEventArgs e)
         {
             lbl_total.Text = e.AffectedRows.ToString();
