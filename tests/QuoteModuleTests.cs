@@ -181,6 +181,8 @@ public class QuoteModuleTests
     {
         Browser b = Browser.Admin(site).Get("quote/Maker_List.aspx");
         b.Post(D("txt_code", "J34A", "txt_name", "J34 Maker", "txt_fullname", "J34 Maker Ltd", "txt_note", "n"), B + "btn_save");
+        Assert.Contains("J34 Maker Ltd", b.Html);
+        Assert.Contains("lbl_total\">" + site.Scalar("select count(*) from purchase_maker") + "<", b.Html);
         Assert.Equal("J34 Maker Ltd", site.Scalar("select fullname from purchase_maker where code='J34A'"));
         Insert("insert into purchase_maker(code,name) values('J34B','J34 Other')");
         b.Get("quote/Maker_List.aspx").Post(D("txt_code", "J34", "txt_name", "Maker"), B + "btn_search");

@@ -32,6 +32,7 @@ namespace Quote.Quote
             txt_code.Text = "";
             txt_note.Text = "";
             txt_fullname.Text = "";
+            lv_lists.DataBind();
         }
 
         protected void btn_search_Click(object sender, EventArgs e)
