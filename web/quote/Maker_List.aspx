@@ -1,10 +1,10 @@
 <%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="Quote.Master" Inherits="Quote.Quote.Maker_List" Title="制造商" %>
 <asp:Content ContentPlaceHolderID="body" runat="server">
 <asp:UpdatePanel ID="pnl1" runat="server"><ContentTemplate>
-<p>代码 <asp:TextBox ID="txt_code" runat="server" /><asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txt_code" ErrorMessage="必填" Display="Dynamic" />
-名称 <asp:TextBox ID="txt_name" runat="server" /><asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txt_name" ErrorMessage="必填" Display="Dynamic" />
+<p>代码 <asp:TextBox ID="txt_code" runat="server" /><asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="txt_code" ErrorMessage="必填" Display="Dynamic" ValidationGroup="add" />
+名称 <asp:TextBox ID="txt_name" runat="server" /><asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="txt_name" ErrorMessage="必填" Display="Dynamic" ValidationGroup="add" />
 全称 <asp:TextBox ID="txt_fullname" runat="server" /> 备注 <asp:TextBox ID="txt_note" runat="server" />
-<asp:Button ID="btn_save" runat="server" Text="添加" CssClass="layui-btn" OnClick="btn_save_Click" />
+<asp:Button ID="btn_save" runat="server" Text="添加" CssClass="layui-btn" OnClick="btn_save_Click" ValidationGroup="add" />
 <asp:Button ID="btn_search" runat="server" Text="搜索" CssClass="layui-btn" CausesValidation="false" OnClick="btn_search_Click" /></p>
 </ContentTemplate></asp:UpdatePanel>
 <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate>
