@@ -192,7 +192,12 @@ select @id", new SqlParameter("@p", p), new SqlParameter("@a", p + "-A"), new Sq
         b.Post(F("txt_id", "", "txt_customername", "", "ddl_status", "1"), "ctl00$body$lb_search");
         Assert.DoesNotContain("quote_edit.aspx?id=" + id2 + "\"", b.Html);
 
+        int keep = Convert.ToInt32(site.Scalar("insert into purchase_quote(quotecode) values('k'); select SCOPE_IDENTITY()"));
+        string js = b.Get("/quote/quote_list.aspx").Html;
         b.Get("/quote/quote_list.aspx?t=del&ids=" + id + "," + id2);
+        // 删除 calls t=del in the background, then reloads the list.
+        if (Regex.IsMatch(js, @"t:'del'[^>]*location\.reload\(\)")) b.Get("/quote/quote_list.aspx");
+        Assert.Contains("quote_edit.aspx?id=" + keep + "\"", b.Html);
         Assert.Equal(0, site.Scalar("select count(*) from purchase_quote where quotecode=@p", new SqlParameter("@p", p)));
         Assert.Empty(ItemIds(id).Concat(ItemIds(id2)));
     }

@@ -7,7 +7,7 @@
 </asp:DropDownList>
 <asp:Button ID="lb_search" runat="server" Text="搜索" CssClass="layui-btn" OnClick="lb_search_Click" />
 <a class="layui-btn" href="quote_add.aspx">新建报价</a>
-<a class="layui-btn layui-btn-danger" href="javascript:;" onclick="if($('#hf_ids').val()&&confirm('删除?'))location='quote_list.aspx?t=del&ids='+$('#hf_ids').val()">删除</a>
+<a class="layui-btn layui-btn-danger" href="javascript:;" onclick="if($('#hf_ids').val()&&confirm('删除?'))$.get('quote_list.aspx',{t:'del',ids:$('#hf_ids').val()},function(){location.reload();})">删除</a>
 <input type="hidden" id="hf_ids" name="hf_ids" /></p>
 <asp:ListView ID="lv_lists" runat="server" OnPagePropertiesChanging="lv_lists_PagePropertiesChanging" OnItemCommand="lv_lists_ItemCommand">
 <LayoutTemplate><table class="layui-table"><tr><th><input type="checkbox" class="chkall" /></th><th>ID</th><th>报价单号</th><th>名称</th><th>版本</th><th>产品</th><th>客户</th><th>销售</th><th>日期</th><th>数量</th><th>价格</th><th>状态</th><th></th></tr>
