@@ -32,6 +32,12 @@ namespace Quote.Quote
             txt_code.Text = "";
             txt_note.Text = "";
             txt_fullname.Text = "";
+            lv_lists.DataBind();
+        }
+
+        protected void btn_search_Click(object sender, EventArgs e)
+        {
+            DataPager1.SetPageProperties(0, DataPager1.PageSize, true);
         }
 
         protected void SqlDataSource1_Selected(object sender, SqlDataSourceStatusEventArgs e)
