@@ -57,7 +57,7 @@ public class AdminTests
     {
         Browser b = Browser.Admin(site).Get("admin/Default.aspx");
         Assert.Contains(site.Site.TrimEnd('/'), b.Html);
-        Assert.Matches(@"lt_copyright"">\d+\.\d+\.\d+\.\d+<", b.Html);
+        Assert.Matches(@"lt_copyright"">(?!0\.0\.0\.0<)\d+\.\d+\.\d+\.\d+<", b.Html);
         b.Post(new Dictionary<string, string> { { C + "txt_companyname", "J8 Company" } }, C + "btn_companyname");
         // Mono restarts the site the moment web.config is written, so the answer may be cut: check the file.
         Assert.Contains("value=\"J8 Company\"", File.ReadAllText(Path.Combine(site.Site, "web.config")));
