@@ -55,10 +55,11 @@ public class DirectoryTests
         Assert.Equal("研发部", Col("department", "wangwu"));
         Assert.NotNull(Col("uid", "j17local"));
         Assert.Contains("本地部", Depts());
+        site.Scalar("update users_users set username='WangWu' where username='wangwu'");
 
         Assert.Contains("操作成功", b.Get("admin/UserTb_ad.aspx?from=exe&del=1").Html);
         Assert.Null(Col("uid", "j17local"));
-        Assert.Equal(new[] { "admin", "lisi", "wangwu", "zhangsan" }, site.Table("select username from users_users order by username").Rows.Cast<System.Data.DataRow>().Select(r => r[0].ToString()).ToArray());
+        Assert.Equal(new[] { "admin", "lisi", "WangWu", "zhangsan" }, site.Table("select username from users_users order by username").Rows.Cast<System.Data.DataRow>().Select(r => r[0].ToString()).ToArray());
         Assert.Equal(new[] { "研发部", "管理部", "采购部" }.OrderBy(s => s).ToArray(), Depts());
     }
 }

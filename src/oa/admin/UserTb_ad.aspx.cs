@@ -134,7 +134,7 @@ namespace oa.admin
             String[] local1 = (String[])localArray.ToArray(typeof(string));
             String[] ad1 = (String[])array2.ToArray(typeof(string));
 
-            var diff = local1.Except(ad1);
+            var diff = local1.Except(ad1, StringComparer.OrdinalIgnoreCase);
 
             String sql=" delete from users_users where username in ('-1'  "; 
 
