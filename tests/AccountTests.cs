@@ -51,6 +51,13 @@ public class AccountTests
     }
 
     [Fact]
+    public void J5_J6_Account_pages_declare_utf8()
+    {
+        foreach (string p in new[] { "getpassword.aspx", "chagepwd.aspx" })
+            Assert.Contains("<meta charset=\"utf-8\"", new Browser(site).Get(p).Html);
+    }
+
+    [Fact]
     public void J7_Trial_message_shows_once_bin_is_older_than_60_days()
     {
         string bin = Path.Combine(site.Site, "bin");

@@ -1,7 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="Worklog.getpassword" %>
 <!DOCTYPE html>
 <html>
-<head id="Head1" runat="server"><title>找回密码</title></head>
+<head id="Head1" runat="server"><meta charset="utf-8" /><title>找回密码</title></head>
 <body>
 <form id="form1" runat="server">
 <p>请输入账户的邮箱，系统会把修改密码的链接发到该邮箱。</p>
