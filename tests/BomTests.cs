@@ -144,6 +144,16 @@ public class BomTests
         Assert.Equal("0 1 0", Row("select isdraft, auditstatus, waituid from purchase_bom where id=" + int.Parse(id)));
     }
 
+    [Fact]
+    public void J39_Spec_and_note_come_back_unchanged_after_two_saves()
+    {
+        Browser b = Browser.Admin(site);
+        string id = Add(b, Code("N"), "1");
+        site.Scalar("update purchase_bom set spec='S1', note='N1' where id=" + int.Parse(id));
+        for (int i = 0; i < 2; i++) { var o = Form(b, "/quote/bom_addedit.aspx?id=" + id); o["id"] = id; Save(b, "edit", o, id); }
+        Assert.Equal("S1 N1", Row("select spec, note from purchase_bom where id=" + int.Parse(id)));
+    }
+
     string Row(string sql) { return string.Join(" ", site.Table(sql).Rows[0].ItemArray); }
 
     int User(string name, string role)

@@ -163,6 +163,15 @@ public class QuoteModuleTests
     }
 
     [Fact]
+    public void J33_Customer_note_comes_back_unchanged_after_two_saves()
+    {
+        Browser b = Browser.Admin(site);
+        int id = Insert("insert into purchase_customer(customercode,name,note) values('J33N','N','Note 1')");
+        for (int i = 0; i < 2; i++) b.Get("quote/customer_addedit.aspx?id=" + id).Post(null, B + "edit");
+        Assert.Equal("Note 1", site.Scalar("select note from purchase_customer where id=" + id));
+    }
+
+    [Fact]
     public void J33_Customer_list_searched_paged_and_checked_ones_deleted()
     {
         for (int i = 0; i < 22; i++) Insert("insert into purchase_customer(customercode,name,paytype) values(@p0,'J33L','T/T')", "J33L" + i);
