@@ -169,6 +169,22 @@ if @password<>'' update users_users set password=@hash where uid=@uid; if @compa
         return DBHelper.Instance.ExeDataSet("select id, rolename, roletype from users_roles order by id").Tables[0];
     }
 
+    /// <summary>The user's roles as ";role1;role2;".</summary>
+    public static string GetRoles(int uid)
+    {
+        string roles = ";";
+        foreach (DataRow dr in DBHelper.Instance.ExeDataSet("select rolename from users_usersinroles where uid=@uid", new SqlParameter("@uid", uid)).Tables[0].Rows) roles += dr["rolename"] + ";";
+        return roles;
+    }
+
+    /// <summary>Sets the user's roles to the checked ones: the form's "_roles", comma-joined (null when none is checked).</summary>
+    public static void SetRoles(int uid, string roles)
+    {
+        DBHelper.Instance.ExeNonquery("delete from users_usersinroles where uid=@uid", new SqlParameter("@uid", uid));
+        foreach (string r in (roles ?? "").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            DBHelper.Instance.ExeNonquery("insert into users_usersinroles(uid,rolename) values(@uid,@rolename)", new SqlParameter("@uid", uid), new SqlParameter("@rolename", r));
+    }
+
     /// <summary>Mails a link with a new code to the user with this e-mail; false when there is none.</summary>
     public static bool SendCode(string email)
     {

@@ -113,6 +113,19 @@ public class AdminTests
     }
 
     [Fact]
+    public void J10_J43_J44_Role_given_in_the_user_form_makes_an_approver_who_sees_the_bom()
+    {
+        Browser b = Browser.Admin(site).Get("admin/UserEditUser.aspx");
+        b.Post(new Dictionary<string, string> { { B + "username", "j10bom" }, { B + "password", "pw" }, { B + "displayname", "J10B" }, { B + "department", "QA" }, { "_roles", "bom1" } }, B + "add");
+        object uid = site.Scalar("select uid from users_users where username='j10bom'"), id = site.Scalar("insert into purchase_bom(productcode) values('J10BOM'); select SCOPE_IDENTITY()");
+        b.Get("quote/NextStep.aspx?id=" + id).Post(new Dictionary<string, string> { { B + "ddl_audit1", uid.ToString() } }, B + "btn_submit");
+        Assert.Contains("J10BOM", new Browser(site).Login("j10bom", "pw").Get("quote/Auditing_List.aspx").Html);
+        b.Get("admin/UserEditUser.aspx?id=" + uid).Post(new Dictionary<string, string> { { "_roles", "bom2" } }, B + "update");
+        Assert.Contains("value=\"bom2\" checked", b.Get("admin/UserEditUser.aspx?id=" + uid).Html);
+        Assert.Equal(1, site.Scalar("select count(*) from users_usersinroles where uid=" + uid));
+    }
+
+    [Fact]
     public void J11_Departments_add_reorder_and_delete_checked()
     {
         Browser b = Browser.Admin(site).Get("admin/UserDept.aspx");

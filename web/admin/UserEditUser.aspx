@@ -15,6 +15,7 @@
 <tr><td>工号</td><td><asp:TextBox ID="staffcode" runat="server" /></td></tr>
 <tr><td>性别</td><td><asp:DropDownList ID="sex" runat="server"><asp:ListItem Value="男">男</asp:ListItem><asp:ListItem Value="女">女</asp:ListItem></asp:DropDownList></td></tr>
 <tr><td>简介</td><td><asp:TextBox ID="intro" runat="server" TextMode="MultiLine" /></td></tr>
+<tr><td>角色</td><td><% string mine = UsersHelper.GetRoles(uid); foreach (System.Data.DataRow r in UsersHelper.GetAllRoles().Rows) { %><label><input type="checkbox" name="_roles" value="<%: r["rolename"] %>" <%= mine.Contains(";" + r["rolename"] + ";") ? "checked" : "" %> /> <%: r["rolename"] %></label> <% } %></td></tr>
 <tr><td>邮件通知</td><td><input type="checkbox" id="cb_notice" runat="server" /> 把账户和密码发到用户邮箱</td></tr>
 </table>
 <asp:Button ID="add" runat="server" Text="添加" OnClick="add_Click" CssClass="layui-btn" />

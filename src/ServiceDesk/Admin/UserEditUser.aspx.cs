@@ -91,6 +91,7 @@ namespace ServiceDesk.Admin
         protected void update_Click(object sender, EventArgs e)
         {
             UsersHelper.UpdateUser(uid, username.Text, password.Text, email.Text, department.Text, displayname.Text, tel.Text, fax.Text, office.Text, title.Text, staffcode.Text, image_small.Text, sex.SelectedItem.Value,intro.Text,mobile.Text,"");
+            UsersHelper.SetRoles(uid, Request.Form["_roles"]);
            
              if (cb_notice.Checked)
              {
@@ -112,6 +113,7 @@ namespace ServiceDesk.Admin
             
             if (id > 0)
             {
+                UsersHelper.SetRoles(id, Request.Form["_roles"]);
 
                 if (cb_notice.Checked)
                 {
