@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
@@ -123,6 +124,23 @@ public class AdminTests
         b.Get("admin/UserEditUser.aspx?id=" + uid).Post(new Dictionary<string, string> { { "_roles", "bom2" } }, B + "update");
         Assert.Contains("value=\"bom2\" checked", b.Get("admin/UserEditUser.aspx?id=" + uid).Html);
         Assert.Equal(1, site.Scalar("select count(*) from users_usersinroles where uid=" + uid));
+    }
+
+    [Fact]
+    public void J4_J10_Avatar_uploaded_from_the_user_form_and_MyProfile_shows_on_home()
+    {
+        int uid = AddUser("j4pic", "pw");
+        string[] forms = { "admin/UserEditUser.aspx?id=" + uid, "MyProfile.aspx", B + "image_small", "image_small", B + "update", "submit" };
+        for (int i = 0; i < 2; i++)
+        {
+            Browser b = i == 0 ? Browser.Admin(site) : new Browser(site).Login("j4pic", "pw");
+            string form = site.Url + forms[i], up = Regex.Match(b.Get(form).Html, "href=\"([^\"]*Upload.aspx)\"").Groups[1].Value;
+            Assert.Contains("_uploadFileToDisk.ashx", b.Get(new Uri(new Uri(form), up).ToString()).Html);
+            b.Get(site.Url + "quote/ajax/_uploadFileToDisk.ashx").PostFiles(null, null, Xl.File("file", new byte[] { 1 }, "a.png"));
+            string pic = Regex.Match(b.Html, @"""id"" : ""([^""]+)""").Groups[1].Value;
+            b.Get(form).Post(new Dictionary<string, string> { { forms[i + 2], pic } }, forms[i + 4]);
+            Assert.Contains("src=\"" + pic + "\"", new Browser(site).Login("j4pic", "pw").Get("quote/Home.aspx").Html);
+        }
     }
 
     [Fact]

@@ -3,7 +3,7 @@
 <table class="layui-table">
 <tr><td>用户名</td><td><asp:TextBox ID="username" runat="server" /><asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="username" Display="Dynamic" ErrorMessage="请输入用户名" /></td></tr>
 <asp:PlaceHolder ID="pl_pwd" runat="server"><tr><td>密码</td><td><asp:TextBox ID="password" runat="server" /><asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="password" Display="Dynamic" ErrorMessage="请输入密码" /></td></tr></asp:PlaceHolder>
-<tr><td>头像</td><td><img id="img_avtor" src="" alt="" style="max-height:60px" /> <asp:TextBox ID="image_small" runat="server" /><asp:TextBox ID="image_big" runat="server" style="display:none" /></td></tr>
+<tr><td>头像</td><td><img id="img_avtor" src="" alt="" style="max-height:60px" /> <a class="pop layui-btn layui-btn-sm" href="Upload.aspx" title="上传头像">上传</a> <asp:TextBox ID="image_small" runat="server" /><asp:TextBox ID="image_big" runat="server" style="display:none" /></td></tr>
 <tr><td>邮箱</td><td><asp:TextBox ID="email" runat="server" /></td></tr>
 <tr><td>部门</td><td><asp:TextBox ID="department" runat="server" /></td></tr>
 <tr><td>姓名</td><td><asp:TextBox ID="displayname" runat="server" /></td></tr>

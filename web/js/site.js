@@ -24,6 +24,8 @@ function reProc() {
 }
 function ResetImg(src, big) {
     $('#img_avtor').attr('src', src).attr('data-big', big);
+    $('[id$=image_small]').val(src);
+    $('[id$=image_big]').val(big);
 }
 if (window.layui) layui.use(['layer', 'form', 'element'], function () { window.layer = layui.layer; });
 $(function () { chkAll(); fixPop(); renderTag(); reProc(); });
