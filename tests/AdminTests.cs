@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
@@ -57,7 +58,7 @@ public class AdminTests
     {
         Browser b = Browser.Admin(site).Get("admin/Default.aspx");
         Assert.Contains(site.Site.TrimEnd('/'), b.Html);
-        Assert.Matches(@"lt_copyright"">\d+\.\d+\.\d+\.\d+<", b.Html);
+        Assert.Matches(@"lt_copyright"">(?!0\.0\.0\.0<)\d+\.\d+\.\d+\.\d+<", b.Html);
         b.Post(new Dictionary<string, string> { { C + "txt_companyname", "J8 Company" } }, C + "btn_companyname");
         // Mono restarts the site the moment web.config is written, so the answer may be cut: check the file.
         Assert.Contains("value=\"J8 Company\"", File.ReadAllText(Path.Combine(site.Site, "web.config")));
@@ -110,6 +111,36 @@ public class AdminTests
         Assert.Equal(UsersHelper.Hash("pw10"), Col("password", uid));
         b.Get("admin/UserEditUser.aspx?id=" + uid).Post(null, B + "del");
         Assert.Null(Col("uid", uid));
+    }
+
+    [Fact]
+    public void J10_J43_J44_Role_given_in_the_user_form_makes_an_approver_who_sees_the_bom()
+    {
+        Browser b = Browser.Admin(site).Get("admin/UserEditUser.aspx");
+        b.Post(new Dictionary<string, string> { { B + "username", "j10bom" }, { B + "password", "pw" }, { B + "displayname", "J10B" }, { B + "department", "QA" }, { "_roles", "bom1" } }, B + "add");
+        object uid = site.Scalar("select uid from users_users where username='j10bom'"), id = site.Scalar("insert into purchase_bom(productcode) values('J10BOM'); select SCOPE_IDENTITY()");
+        b.Get("quote/NextStep.aspx?id=" + id).Post(new Dictionary<string, string> { { B + "ddl_audit1", uid.ToString() } }, B + "btn_submit");
+        Assert.Contains("J10BOM", new Browser(site).Login("j10bom", "pw").Get("quote/Auditing_List.aspx").Html);
+        b.Get("admin/UserEditUser.aspx?id=" + uid).Post(new Dictionary<string, string> { { "_roles", "bom2" } }, B + "update");
+        Assert.Contains("value=\"bom2\" checked", b.Get("admin/UserEditUser.aspx?id=" + uid).Html);
+        Assert.Equal(1, site.Scalar("select count(*) from users_usersinroles where uid=" + uid));
+    }
+
+    [Fact]
+    public void J4_J10_Avatar_uploaded_from_the_user_form_and_MyProfile_shows_on_home()
+    {
+        int uid = AddUser("j4pic", "pw");
+        string[] forms = { "admin/UserEditUser.aspx?id=" + uid, "MyProfile.aspx", B + "image_small", "image_small", B + "update", "submit" };
+        for (int i = 0; i < 2; i++)
+        {
+            Browser b = i == 0 ? Browser.Admin(site) : new Browser(site).Login("j4pic", "pw");
+            string form = site.Url + forms[i], up = Regex.Match(b.Get(form).Html, "href=\"([^\"]*Upload.aspx)\"").Groups[1].Value;
+            Assert.Contains("_uploadFileToDisk.ashx", b.Get(new Uri(new Uri(form), up).ToString()).Html);
+            b.Get(site.Url + "quote/ajax/_uploadFileToDisk.ashx").PostFiles(null, null, Xl.File("file", new byte[] { 1 }, "a.png"));
+            string pic = Regex.Match(b.Html, @"""id"" : ""([^""]+)""").Groups[1].Value;
+            b.Get(form).Post(new Dictionary<string, string> { { forms[i + 2], pic } }, forms[i + 4]);
+            Assert.Contains("src=\"" + pic + "\"", new Browser(site).Login("j4pic", "pw").Get("quote/Home.aspx").Html);
+        }
     }
 
     [Fact]
