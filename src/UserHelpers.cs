@@ -51,10 +51,7 @@ public class UserHelper
     /// <summary>Whether the signed-in user holds one of the ';'-separated roles.</summary>
     public static bool IsInAnyRoles(string rolelist)
     {
-        string myroles = "";
-        DataSet ds = DBHelper.Instance.ExeDataSet("select rolename from users_usersinroles where uid=@uid", new SqlParameter("@uid", GetUserId));
-        foreach (DataRow dr in ds.Tables[0].Rows) myroles += dr["rolename"] + ";";
-        return RoleHelper.IsInAnyRoles(rolelist, myroles);
+        return RoleHelper.IsInAnyRoles(rolelist, UsersHelper.GetRoles(GetUserId));
     }
 }
 
