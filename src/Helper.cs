@@ -487,7 +487,7 @@ SELECT  paramname, types,rate   FROM purchase_param where types='currency'
         string sqlCmd = "";
 
         // The inner join drops any item whose currency has no 'currency' row in purchase_param.
-        // With no matching items, @sum stays null and materialfee is set to null. Example: 10 x 3
+        // With no matching items (or none with a price), materialfee is set to 0. Example: 10 x 3
         // at rate 1 plus 5 x 2 at rate 7 gives 30 + 70 = 100.
         sqlCmd = @"
 
@@ -504,7 +504,7 @@ SELECT  paramname, types,rate   FROM purchase_param where types='currency'
 )B on A.Currency=B.paramname
 
  
- update purchase_quote set materialfee=@sum from purchase_quote where id=@id";
+ update purchase_quote set materialfee=isnull(@sum,0) from purchase_quote where id=@id";
 
         SqlParameter[] ps = new SqlParameter[] { new SqlParameter("@id", id) };
 

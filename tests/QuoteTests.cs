@@ -146,6 +146,13 @@ select @id", new SqlParameter("@p", p), new SqlParameter("@a", p + "-A"), new Sq
         Assert.Contains(p + " v1.00", b.Html);
         Assert.Contains("<span id=\"total\">251.84</span>", b.Html);
         Assert.Contains(p + "-A", b.Html);
+
+        // items whose materials have no price cost 0: work 100; price 100×1.18 + 30
+        int bom = Convert.ToInt32(site.Scalar("insert into purchase_bom(productcode,revision) values(@p,1); declare @id int; set @id = SCOPE_IDENTITY(); insert into purchase_bom_items(bomid,mcode,num) values(@id,@p,2); select @id", new SqlParameter("@p", p + "n")));
+        id = Add(b, bom, p + "n");
+        Assert.Equal(new[] { 0m, 100m, 5m, 10m, 3m, 148m }, Fees(id));
+        Assert.Contains("148", b.Get("/quote/quote_detail.aspx?id=" + id).Html);
+        Assert.Contains("<span id=\"total\">148", b.Get("/quote/quote_print.aspx?quoteid=" + id).Html);
     }
 
     [Fact]
