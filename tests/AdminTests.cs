@@ -139,6 +139,7 @@ public class AdminTests
             b.Get(site.Url + "quote/ajax/_uploadFileToDisk.ashx").PostFiles(null, null, Xl.File("file", new byte[] { 1 }, "a.png"));
             string pic = Regex.Match(b.Html, @"""id"" : ""([^""]+)""").Groups[1].Value;
             b.Get(form).Post(new Dictionary<string, string> { { forms[i + 2], pic } }, forms[i + 4]);
+            if (i == 1) Assert.Contains("id=\"img_avtor\" src=\"" + pic + "\"", b.Html);
             Assert.Contains("src=\"" + pic + "\"", new Browser(site).Login("j4pic", "pw").Get("quote/Home.aspx").Html);
         }
     }

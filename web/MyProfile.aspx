@@ -20,7 +20,7 @@
 <tr><td>办公室</td><td><asp:TextBox ID="office" runat="server" /></td></tr>
 <tr><td>职位</td><td><asp:TextBox ID="txt_title" runat="server" /></td></tr>
 <tr><td>工号</td><td><asp:TextBox ID="txt_staffcode" runat="server" /></td></tr>
-<tr><td>头像</td><td><img id="img_avtor" src="<%= avtor %>" alt="" style="max-height:60px" /> <a class="pop layui-btn layui-btn-sm" href="admin/Upload.aspx" title="上传头像">上传</a> <asp:TextBox ID="image_small" runat="server" /><asp:TextBox ID="image_big" runat="server" style="display:none" /></td></tr>
+<tr><td>头像</td><td><img id="img_avtor" src="<%: image_small.Text %>" alt="" style="max-height:60px" /> <a class="pop layui-btn layui-btn-sm" href="admin/Upload.aspx" title="上传头像">上传</a> <asp:TextBox ID="image_small" runat="server" /><asp:TextBox ID="image_big" runat="server" style="display:none" /></td></tr>
 <tr><td>性别</td><td><asp:DropDownList ID="ddl_sex" runat="server"><asp:ListItem Value="男">男</asp:ListItem><asp:ListItem Value="女">女</asp:ListItem></asp:DropDownList></td></tr>
 <tr><td>简介</td><td><asp:TextBox ID="txt_intro" runat="server" TextMode="MultiLine" /></td></tr>
 <tr><td>身份</td><td><asp:CheckBox ID="cb_isstaff" runat="server" Text="员工" /> <asp:CheckBox ID="cb_ismgr" runat="server" Text="经理" /> <asp:CheckBox ID="cb_issec" runat="server" Text="秘书" /></td></tr>
