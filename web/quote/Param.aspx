@@ -1,6 +1,6 @@
 <%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="Quote.Master" Inherits="Quote.Quote._Param" Title="参数" %>
 <asp:Content ContentPlaceHolderID="body" runat="server">
-<ul class="layui-tab-title"><li class="<%= IsHover("unit") %>"><a href="Param.aspx?types=unit">单位</a></li><li class="<%= IsHover("shipmethod") %>"><a href="Param.aspx?types=shipmethod">运输方式</a></li><li><a href="Currency.aspx">币种</a></li></ul>
+<div class="layui-tab"><ul class="layui-tab-title"><li class="<%= IsHover("unit") %>"><a href="Param.aspx?types=unit">单位</a></li><li class="<%= IsHover("shipmethod") %>"><a href="Param.aspx?types=shipmethod">运输方式</a></li><li><a href="Currency.aspx">币种</a></li></ul></div>
 <asp:UpdatePanel ID="up1" runat="server"><ContentTemplate>
 <p><asp:TextBox ID="txt_cat" runat="server" /><asp:RequiredFieldValidator ID="rf1" runat="server" ControlToValidate="txt_cat" ErrorMessage="必填" Display="Dynamic" />
 <asp:Button ID="txt_add" runat="server" Text="添加" CssClass="layui-btn" OnClick="txt_add_Click" /></p>

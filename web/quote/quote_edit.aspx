@@ -32,6 +32,6 @@
 <asp:Button ID="fix_price" runat="server" Text="修正价格" CssClass="layui-btn" OnClick="fix_price_Click" />
 <asp:Button ID="delete" runat="server" Text="删除" CssClass="layui-btn layui-btn-danger" OnClick="delete_Click" OnClientClick="return confirm('删除?')" />
 <a class="layui-btn" href="quote_edit_price_adjust.aspx?id=<%= id %>">调整价格</a> <a class="layui-btn" href="quote_detail.aspx?id=<%= id %>">详情</a>
-<a class="layui-btn" href="quote_edit_supply.aspx?id=<%= id %>">供应商</a>
+<a class="layui-btn pop" href="quote_edit_supply.aspx?id=<%= id %>" title="供应商">供应商</a>
 <a class="layui-btn" href="NextStep.aspx?t=quote&id=<%= id %>">提交审批</a></p>
 </asp:Content>
