@@ -680,9 +680,9 @@ public class MailHelper
         DataRow dr = ds.Tables[0].Rows[0];
 
 
-        tpl = tpl.Replace("$productcode$", dr["productcode"].ToString());
-        tpl = tpl.Replace("$productname$", dr["productname"].ToString());
-        tpl = tpl.Replace("$revision$", dr["revision"].ToString());
+        tpl = tpl.Replace("$productcode$", HtmlText(dr["productcode"]));
+        tpl = tpl.Replace("$productname$", HtmlText(dr["productname"]));
+        tpl = tpl.Replace("$revision$", HtmlText(dr["revision"]));
         tpl = tpl.Replace("$designname$", HtmlText(dr["designname"]));
         tpl = tpl.Replace("$designdate$", Convert.ToDateTime(dr["designdate"].ToString()).ToString("yyyy-MM-dd"));
         tpl = tpl.Replace("$customercode$", HtmlText(dr["customercode"]));
@@ -792,7 +792,15 @@ public class MailHelper
             System.Net.NetworkCredential basicCredential = new System.Net.NetworkCredential(username, password);
             objSmtpClient.UseDefaultCredentials = false;
             objSmtpClient.Credentials = basicCredential;
-            objSmtpClient.Send(objMessage); 
+            try
+            {
+                objSmtpClient.Send(objMessage);
+            }
+            finally
+            {
+                objSmtpClient.Dispose();
+                objMessage.Dispose();
+            }
 
 
         }
@@ -1288,8 +1296,8 @@ public class ORMHelper
                     }
                     else
                     {
-                        // Single quotes are removed from non-date text before it is stored.
-                        sqlCmd = sqlCmd + "   " + fieldName + "= " + AddParam(ps, t.Text.Replace("\r\n", "<br>").Replace("'", "")) + " ,";
+                        // Line breaks of non-date text are stored as <br>.
+                        sqlCmd = sqlCmd + "   " + fieldName + "= " + AddParam(ps, t.Text.Replace("\r\n", "<br>")) + " ,";
 
                     }
                 }

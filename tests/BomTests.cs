@@ -184,6 +184,7 @@ public class BomTests
         {
             Browser b = Browser.Admin(site);
             string id = Add(b, code, "1", "M1");
+            S("update purchase_bom set productname='P<i>&' where id=@p", int.Parse(id));
             int mails = site.Mails().Length;
             b.Get("/quote/NextStep.aspx?id=" + id).Post(new Dictionary<string, string> { { "ctl00$body$ddl_audit1", uid1.ToString() }, { "ctl00$body$ddl_audit2", uid2.ToString() } }, "ctl00$body$btn_submit", false);
             Assert.EndsWith("/quote/bom_list.aspx", b.Location);
@@ -192,6 +193,7 @@ public class BomTests
             Assert.Contains("X-Stub-To: " + u1 + "@example.com", mail);
             string body = Encoding.UTF8.GetString(Convert.FromBase64String(Regex.Replace(Regex.Split(mail, "\r?\n\r?\n", RegexOptions.None)[1], @"\s", "")));
             Assert.Contains(code, body);
+            Assert.Contains("P&lt;i&gt;&amp;", body);
             Assert.Contains("<td>M1</td><td>NM1</td><td>2.0000</td><td>pcs</td>", body);
 
             string qc = Code("Q");

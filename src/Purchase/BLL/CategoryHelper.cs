@@ -98,7 +98,7 @@ namespace Purchase.BLL
         {
             var ds = GetCategory();
 
-            DataView dataview = ds.Tables[0].DefaultView;
+            DataView dataview = new DataView(ds.Tables[0]);
 
             dataview.RowFilter = " parentid=0   ";
             return dataview;
@@ -111,7 +111,7 @@ namespace Purchase.BLL
         {
             var ds = GetCategory();
 
-            DataView dataview = ds.Tables[0].DefaultView;
+            DataView dataview = new DataView(ds.Tables[0]);
             dataview.RowFilter = " parentid=" + pid;
 
             return dataview;

@@ -32,12 +32,12 @@ namespace bid.bid
                 if (isbom)
                 {
                     sql += @"           
-select department+'-'+displayname as displayname ,users_users.uid from users_users inner join users_usersinroles
+select isnull(department,'')+'-'+displayname as displayname ,users_users.uid from users_users inner join users_usersinroles
 on users_users.uid=users_usersinroles.uid
 where (rolename='bom1'  ) group by displayname ,department  ,users_users.uid           
             ";
                     sql += @"           
-select department+'-'+displayname as displayname ,users_users.uid from users_users inner join users_usersinroles
+select isnull(department,'')+'-'+displayname as displayname ,users_users.uid from users_users inner join users_usersinroles
 on users_users.uid=users_usersinroles.uid
 where (rolename='bom2'  ) group by displayname ,department  ,users_users.uid           
             ";
@@ -46,12 +46,12 @@ where (rolename='bom2'  ) group by displayname ,department  ,users_users.uid
                 {
 
                     sql += @"           
-select department+'-'+displayname as displayname ,users_users.uid from users_users inner join users_usersinroles
+select isnull(department,'')+'-'+displayname as displayname ,users_users.uid from users_users inner join users_usersinroles
 on users_users.uid=users_usersinroles.uid
 where (rolename='quote1'  ) group by displayname ,department  ,users_users.uid           
             ";
                     sql += @"           
-select department+'-'+displayname as displayname ,users_users.uid from users_users inner join users_usersinroles
+select isnull(department,'')+'-'+displayname as displayname ,users_users.uid from users_users inner join users_usersinroles
 on users_users.uid=users_usersinroles.uid
 where (rolename='quote2'  ) group by displayname ,department  ,users_users.uid           
             ";
@@ -124,7 +124,7 @@ where (rolename='quote2'  ) group by displayname ,department  ,users_users.uid
                     else
                     {
                         sql += @" audit1uid=" + ddl_audit1.SelectedItem.Value + ", " +
-                      "audit1name='" + ddl_audit1.SelectedItem.Text.Split('-')[1].Replace("'", "''") + "', ";
+                      "audit1name='" + DisplayName(ddl_audit1).Replace("'", "''") + "', ";
                     }
 
                 }
@@ -141,7 +141,7 @@ where (rolename='quote2'  ) group by displayname ,department  ,users_users.uid
                     else
                     {
                         sql += @" audit2uid=" + ddl_audit2.SelectedItem.Value + ", " +
-                     "audit2name='" + ddl_audit2.SelectedItem.Text.Split('-')[1].Replace("'", "''") + "', ";
+                     "audit2name='" + DisplayName(ddl_audit2).Replace("'", "''") + "', ";
                     }
 
                 }
@@ -214,11 +214,17 @@ select email from users_users where uid=@waituid";
             {
                 if (ddl.SelectedItem.Value != "0")
                 {
-                    return ddl.SelectedItem.Value + "$" + ddl.SelectedItem.Text.Split('-')[1];
+                    return ddl.SelectedItem.Value + "$" + DisplayName(ddl);
 
                 }
             }
             return "";
+        }
+
+        /// <summary>The chosen approver's own name: the item's text also holds the department, which may contain '-'.</summary>
+        string DisplayName(DropDownList ddl)
+        {
+            return UsersHelper.GetUserInfoById(int.Parse(ddl.SelectedItem.Value)).Rows[0]["displayname"].ToString();
         }
     }
 }

@@ -152,6 +152,8 @@ SELECT [id]
             System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand();
             cmd.Connection = conn;
             conn.Open();
+            try
+            {
 
             string itemcode = "";
             string itemname = "";
@@ -177,7 +179,11 @@ end
 
                 cmd.ExecuteNonQuery();
             }
-            conn.Close();
+            }
+            finally
+            {
+                conn.Close();
+            }
 
            
             string sql2 = @"  insert into purchase_bom_items (mcode,mname,levels,findnumber,num,referencedesignator,revision,unit,mpn,maker,lostrate,envprotect,bomid)

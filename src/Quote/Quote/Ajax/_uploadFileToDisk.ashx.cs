@@ -23,7 +23,7 @@ namespace quote.quote.Ajax
             string fileName = System.IO.Path.GetFileName(uploadFiles[0].FileName);
             string extension = System.IO.Path.GetExtension(uploadFiles[0].FileName);
             string allow_ext = Helper.ReadConfigValue(Helper.ReadConfigXml("~/app_data/allow_ext.xml"), "allow_ext");
-            if (!allow_ext.ToString().ToLower().Contains(extension.ToLower()))
+            if (!("," + allow_ext.ToString().ToLower() + ",").Contains("," + extension.ToLower() + ","))
             {
             }
             else

@@ -20,7 +20,7 @@ union all
 select proid as id, price as price, 0 as defaults from purchase_supply_product   ";
             DataSet ds = Helper.GetCache("anaprice", sql) as DataSet;
             DataView dv = new DataView(ds.Tables[0]);
-            dv.RowFilter = "id='" + id + "'";
+            dv.RowFilter = "id='" + (id ?? "").Replace("'", "''") + "'";
             dv.Sort = "price";
 
             int count = dv.Count;

@@ -66,7 +66,7 @@ namespace mould.mould.ajax
                 string ext = System.IO.Path.GetExtension(files[0].FileName);
 
                 var allowext = Helper.ReadConfigValue(Helper.ReadConfigXml("~/app_data/allow_ext.xml"), "allow_ext").ToString().ToLower();
-                if (!allowext.Contains(ext.ToLower())) {
+                if (!("," + allowext + ",").Contains("," + ext.ToLower() + ",")) {
 
                     return;
                 }
