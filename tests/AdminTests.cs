@@ -103,8 +103,10 @@ public class AdminTests
         Assert.Contains("用户名存在", b.Get("admin/UserEditUser.aspx").Post(f, B + "add").Html);
         Assert.Equal(1, site.Scalar("select count(*) from users_users where username='j10user'"));
 
+        site.Scalar("update users_users set avtor='/u/j10''s.png' where uid=" + uid);
         b.Get("admin/UserEditUser.aspx?id=" + uid);
         Assert.Contains("value=\"j10@example.com\"", b.Html);
+        Assert.Matches(@"ResetImg\('/u/j10(\\u0027|\\')s\.png'", b.Html);
         Assert.DoesNotContain(B + "add", b.Html);
         b.Post(new Dictionary<string, string> { { B + "displayname", "J10 Edited" }, { B + "tel", "1010" } }, B + "update");
         Assert.Equal("J10 Edited", Col("displayname", uid));
@@ -156,6 +158,8 @@ public class AdminTests
         Assert.NotEqual("", box);
         b.Post(new Dictionary<string, string> { { box, "3" } }, "__doPostBack:" + C + "lb_update_order");
         Assert.Equal(3, site.Scalar("select orderid from users_dept where id=" + id2));
+        b.Post(new Dictionary<string, string> { { "hf_ids", "" } }, C + "btn_del");
+        Assert.Contains("J11乙", b.Html);
         b.Post(new Dictionary<string, string> { { "hf_ids", id1 + "," + id2 } }, C + "btn_del");
         Assert.Equal(0, site.Scalar("select count(*) from users_dept where catname like 'J11%'"));
         Assert.DoesNotContain("J11乙", b.Html);

@@ -42,8 +42,14 @@ public class DataTests
         Import(b, "productlist", false, new[] { "原料分类", "原材料", "物料编号", "P1", "物料名称", "Iron", "货币", "USD" });
         Assert.Equal("Other=X0=,Iron=P1=USD", Col("select catname, code, isnull(currency,'') from purchase_categories where iscat=0 order by id"));
         Assert.Equal(id, site.Scalar("select id from purchase_categories where code='P1'").ToString());
-        Import(b, "productlist", true, new[] { "原料分类", "外购件", "物料编号", "P2", "物料名称", "Bolt" });
+        Import(b, "productlist", true, new[] { "原料分类", "外购件", "物料编号", "P2", "物料名称", "Bolt", "当前库存", "na" });
+        Assert.Equal("Bolt=P2=0", Col("select catname, code, cast(currentinstore as int) from purchase_categories where iscat=0"));
+        // With delete ticked, an import that fails on a bad value leaves the old rows.
+        Import(b, "productlist", true, new[] { "原料分类", "外购件", "物料编号", "P3", "物料名称", "Nut", "参考价格", "x" });
+        b.Get(site.Url + "quote/ImportData.aspx?types=supplylist").PostFiles(new Dictionary<string, string> { { "ctl00$body$cb_del", "on" } }, "ctl00$body$Button1",
+            Xl.File("ctl00$body$FileUpload1", Xl.Make(new[] { "商户编号VNR", "供应商名称" }, new[] { "S3", "Three" })));
         Assert.Equal("Bolt=P2", Col("select catname, code from purchase_categories where iscat=0"));
+        Assert.Equal("S2=Two", Col("select supplycode, supplyname from purchase_supply"));
 
         string p2 = site.Scalar("select id from purchase_categories where code='P2'").ToString();
         site.Scalar("delete from purchase_supply_product; insert into purchase_supply_product(proid,scode) values(0,'OLD')");
@@ -51,6 +57,7 @@ public class DataTests
             new[] { "物品编号", "P9", "供应商编号Vnr", "S2", "价格", "9" }, new[] { "物品编号", "P2", "供应商编号Vnr", "S9", "价格", "2" }).Html);
         Assert.Equal("OLD==0=,S2=Two=" + p2 + "=1.5,S9==" + p2 + "=2", Col("select scode, sname, proid, cast(price as float) from purchase_supply_product order by id"));
         Assert.Contains("导入成功", Import(b, "price", true, new[] { "物品编号", "P2", "供应商编号Vnr", "S2", "价格", "3" }).Html);
+        Import(b, "price", true, new[] { "物品编号", "P2", "供应商编号Vnr", "S2", "价格", "x" });
         Assert.Equal("S2=3", Col("select scode, cast(price as float) from purchase_supply_product"));
     }
 
@@ -85,8 +92,11 @@ insert into purchase_categories(catname,parentid,iscat,code) values('J56m',@c,0,
         string path = Regex.Match(b.Html, @"""id"" : ""([^""]+)""").Groups[1].Value;
         Assert.StartsWith(month, path);
         Assert.Equal(new byte[] { 1, 2 }, File.ReadAllBytes(site.Site + path));
-        b.PostFiles(null, null, Xl.File("file", new byte[] { 1 }, "a.exe"));
-        Assert.Equal("", b.Html.Trim());
+        foreach (string refused in new[] { "a.exe", "a.p" })
+        {
+            b.PostFiles(null, null, Xl.File("file", new byte[] { 1 }, refused));
+            Assert.Equal("", b.Html.Trim());
+        }
 
         string guid = Guid.NewGuid().ToString();
         b.Get(site.Url + "quote/ajax/_uploadFile.aspx?t=bom&guid=" + guid).PostFiles(null, null, Xl.File("file", new byte[] { 3 }, "b.pdf"));
@@ -98,6 +108,8 @@ insert into purchase_categories(catname,parentid,iscat,code) values('J56m',@c,0,
         Assert.True(File.Exists(site.Site + path));
         b.Get(site.Url + "quote/ajax/_uploadFile.aspx?t=del&id=" + id);
         Assert.False(File.Exists(site.Site + path));
+        Assert.Equal(0L, Convert.ToInt64(site.Scalar("select count(*) from attachments where guid='" + guid + "'")));
+        b.Get(site.Url + "quote/ajax/_uploadFile.aspx?t=bom&guid=" + guid).PostFiles(null, null, Xl.File("file", new byte[] { 3 }, "b.p"));
         Assert.Equal(0L, Convert.ToInt64(site.Scalar("select count(*) from attachments where guid='" + guid + "'")));
 
         foreach (string page in new[] { "save.aspx", "save_fm.aspx" })

@@ -33,7 +33,7 @@ namespace helpdesk.Admin
                 {
                     string[] arry = content.Split(';');
 
-                    if (arry[1].Trim().ToLower() != "")
+                    if (arry.Length > 1 && arry[1].Trim().ToLower() != "")
                     {
                         List<ADUserInfo> users = ADHelper.SearchAdUsers("", arry[1].Trim());
 
@@ -42,7 +42,8 @@ namespace helpdesk.Admin
                         sb.Connection = conn;
                         sb.CommandTimeout = 900;
                         conn.Open();
-
+                        try
+                        {
                         foreach (ADUserInfo u in users)
                         {
                             sb.CommandText = @"
@@ -75,7 +76,11 @@ namespace helpdesk.Admin
                             sb.Parameters.Clear();
             
                         }
-                    conn.Close();
+                        }
+                        finally
+                        {
+                            conn.Close();
+                        }
                     }
                 }
             }

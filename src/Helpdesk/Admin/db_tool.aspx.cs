@@ -79,7 +79,7 @@ namespace Helpdesk.Admin
             {
                 _s = rd["name"].ToString().ToLower();
 
-                if (ssql.Contains(_s))
+                if (ssql.Split('\r', '\n').Select(l => l.Trim()).Contains(_s))
                 {
 
 
@@ -94,6 +94,7 @@ namespace Helpdesk.Admin
 
                 }
             }
+            rd.Close();
 
             return sql;
 

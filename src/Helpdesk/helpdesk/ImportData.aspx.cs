@@ -29,6 +29,11 @@ namespace helpdesk.helpdesk
 
         string tablename = "";
 
+        // The import's connection. With delete ticked, the delete and the import run in one
+        // transaction on it, so an import that fails leaves the old data in place.
+        SqlConnection conn;
+        SqlTransaction tran;
+
         protected void Page_Load(object sender, EventArgs e)
         {
             types = Request.QueryString["types"];
@@ -84,10 +89,14 @@ namespace helpdesk.helpdesk
         protected void Button1_Click(object sender, EventArgs e)
         {
             string path = "";
+            using (conn = new SqlConnection(Helper.GetCon()))
+            {
+            conn.Open();
+            tran = cb_del.Checked ? conn.BeginTransaction() : null;
             //1 上传文件
             if (FileUpload1.HasFile)
             {
-                path = "../temp/" + DateTime.Now.ToString("yyyyMMddHHmmss") + GetSpreadsheetExtension(FileUpload1.PostedFile.FileName);
+                path = "../temp/" + DateTime.Now.ToString("yyyyMMddHHmmss") + Guid.NewGuid().ToString("N") + GetSpreadsheetExtension(FileUpload1.PostedFile.FileName);
                 FileUpload1.SaveAs(Server.MapPath(path));
                 //先删除数据
                 if (cb_del.Checked)
@@ -95,11 +104,11 @@ namespace helpdesk.helpdesk
 
                     if (types == "productlist")
                     {
-                        DBHelper.Instance.ExeNonquery(" delete from purchase_categories where iscat=0;  ");
+                        Exec(" delete from purchase_categories where iscat=0;  ");
                     }
                     else
                     {
-                        DBHelper.Instance.ExeNonquery(" truncate table  " + hf_tablename.Value);
+                        Exec(" truncate table  " + hf_tablename.Value);
                     }
                 }
             }
@@ -122,7 +131,17 @@ namespace helpdesk.helpdesk
                 BuckCopy(hf_tablename.Value, dt);
                 Helper.Result(this, "操作成功");
             }
-           
+            if (tran != null) tran.Commit();
+            }
+        }
+
+        void Exec(string sql, params SqlParameter[] ps)
+        {
+            using (SqlCommand cmd = new SqlCommand(sql, conn, tran))
+            {
+                cmd.Parameters.AddRange(ps);
+                cmd.ExecuteNonQuery();
+            }
         }
       
 
@@ -131,9 +150,8 @@ namespace helpdesk.helpdesk
         public void BuckCopy(string strTableName, DataTable dtData)
         {
 
-            string con = Helper.GetCon("connectionString");
             DataTable schemaTable = new DataTable();
-            using (System.Data.SqlClient.SqlBulkCopy bulkcopy = new System.Data.SqlClient.SqlBulkCopy(con, System.Data.SqlClient.SqlBulkCopyOptions.Default))
+            using (System.Data.SqlClient.SqlBulkCopy bulkcopy = new System.Data.SqlClient.SqlBulkCopy(conn, System.Data.SqlClient.SqlBulkCopyOptions.Default, tran))
             {
                 bulkcopy.DestinationTableName = strTableName;
                 for (int i = 0; i < list.Count; i++)
@@ -154,7 +172,7 @@ namespace helpdesk.helpdesk
             //1 上传文件
             if (FileUpload1.HasFile)
             {
-                path = "../temp/" + DateTime.Now.ToString("yyyyMMddHHmmss") + GetSpreadsheetExtension(FileUpload1.PostedFile.FileName);
+                path = "../temp/" + DateTime.Now.ToString("yyyyMMddHHmmss") + Guid.NewGuid().ToString("N") + GetSpreadsheetExtension(FileUpload1.PostedFile.FileName);
                 FileUpload1.SaveAs(Server.MapPath(path));
             }
             //2执行导入到数据库
@@ -188,7 +206,8 @@ namespace helpdesk.helpdesk
             string mpn = "";
             string currentinstore = "0";
 
-             DataTable pr = DBHelper.Instance.ExeDataSet("select * from v_proTable;").Tables[0];
+             DataTable pr = new DataTable();
+             new SqlDataAdapter(new SqlCommand("select * from v_proTable;", conn, tran)).Fill(pr);
             //只导入物料
             foreach (DataRow dr in dt.Rows)
             {
@@ -219,8 +238,7 @@ namespace helpdesk.helpdesk
                 currentinstore = dr["当前库存"].ToString();
                 note = dr["备注"].ToString();
 
-                if (currentinstore == "")
-                    if (currentinstore == "" || currentinstore == "na") { currentinstore = "0"; }
+                if (currentinstore == "" || currentinstore == "na") { currentinstore = "0"; }
 
                 List<SqlParameter> ps = new List<SqlParameter>();
                 ps.Add(new SqlParameter("@currentinstore", currentinstore));
@@ -244,7 +262,7 @@ namespace helpdesk.helpdesk
                 ps.Add(new SqlParameter("@taxrate", taxrate));
 
 
-                DataRow[] hkid = pr.Select(" cat1name='" + cat1str + "'   and code='" + code + "'");
+                DataRow[] hkid = pr.Select(" cat1name='" + cat1str.Replace("'", "''") + "'   and code='" + code.Replace("'", "''") + "'");
                 
 
                 //如果原料分类+物料编号 存在的话，就update
@@ -256,12 +274,12 @@ namespace helpdesk.helpdesk
                     sb.Clear();
                     sb.Append(" update purchase_categories set currentinstore=@currentinstore, catname=@catname,piece=@piece,spec=@spec,price=@price,currency=@currency,leadtime=@leadtime,shipmethod=@shipmethod,supplycode=@supplycode,moq=@moq,supplyprocode=@supplyprocode,  supplyname=@supplyname, pricenote=@pricenote,   note=@note ,manufacturer=@manufacturer,mpn=@mpn, enname=@enname,taxrate=@taxrate where id=@id");
                     ps.Add(new SqlParameter("@id", proid));
-                    DBHelper.Instance.ExeNonquery(sb.ToString(), ps.ToArray());
+                    Exec(sb.ToString(), ps.ToArray());
                 }
                 else
                 {
                     //表示原创建的父类没有  ，添加
-                    hkid = hk.Select(" cat1name='" + cat1str + "'");
+                    hkid = hk.Select(" cat1name='" + cat1str.Replace("'", "''") + "'");
                     if (hkid.Length > 0)
                     {
                         cat1id = hkid[0]["cat1id"].ToString();
@@ -270,7 +288,7 @@ namespace helpdesk.helpdesk
                         sb.Append(" insert into purchase_categories (currentinstore,iscat,catname,parentid,orderid,code,piece,spec,price,currency,leadtime,shipmethod,supplycode,moq,supplyprocode,note, pricenote,manufacturer,mpn,taxrate,supplyname,enname)");
                         sb.Append("values (@currentinstore,0,@catname,@parentid,0,@code,@piece,@spec,@price,@currency,@leadtime,@shipmethod,@supplycode,@moq,@supplyprocode,@note,@pricenote,@manufacturer,@mpn,@taxrate,@supplyname,@enname);");
                         ps.Add(new SqlParameter("@parentid", cat1id));
-                        DBHelper.Instance.ExeNonquery(sb.ToString(), ps.ToArray());
+                        Exec(sb.ToString(), ps.ToArray());
 
                     }
                 }
@@ -286,7 +304,7 @@ namespace helpdesk.helpdesk
             //1 上传文件
             if (FileUpload1.HasFile)
             {
-                path = "../temp/" + DateTime.Now.ToString("yyyyMMddHHmmss") + GetSpreadsheetExtension(FileUpload1.PostedFile.FileName);
+                path = "../temp/" + DateTime.Now.ToString("yyyyMMddHHmmss") + Guid.NewGuid().ToString("N") + GetSpreadsheetExtension(FileUpload1.PostedFile.FileName);
                 FileUpload1.SaveAs(Server.MapPath(path));
             }
 
@@ -320,20 +338,19 @@ namespace helpdesk.helpdesk
             DataTable supplyTable = DBHelper.Instance.ExeDataSet(" select  supplyname,supplycode from purchase_supply ").Tables[0];
             string sql = "";
             System.Data.SqlClient.SqlCommand sb = new System.Data.SqlClient.SqlCommand();
-            System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(Helper.GetCon());
             sb.Connection = conn;
-            conn.Open();
+            sb.Transaction = tran;
 
             foreach (DataRow dr in dt.Rows)
             {
                 code = dr["物品编号"].ToString();
 
-                DataRow[] drs = idTable.Select("code='"+code+"'");
+                DataRow[] drs = idTable.Select("code='"+code.Replace("'", "''")+"'");
                 if (drs.Length == 0) continue;
                 proid = int.Parse(drs[0]["id"].ToString());
 
                 scode = dr["供应商编号Vnr"].ToString();
-                DataRow[] drss = supplyTable.Select("supplycode='" + scode + "'");
+                DataRow[] drss = supplyTable.Select("supplycode='" + scode.Replace("'", "''") + "'");
                 sname = drss.Length > 0 ? drss[0]["supplyname"].ToString() : "";
                 
                 price = dr["价格"].ToString().Trim();
@@ -385,8 +402,6 @@ namespace helpdesk.helpdesk
                 sb.Parameters.Clear();
      
             }
-
-            conn.Close();
 
             Helper.Result(this, "导入成功");
         }

@@ -48,7 +48,7 @@ namespace ServiceDesk.Admin
 
             string ids = string.Join(",", (Request["hf_ids"] ?? "").Split(',').Select(s => s.Trim()).Where(s => { int n; return int.TryParse(s, out n); }));
             string sql = " delete from users_dept where id in (" + ids + ") ";
-            DBHelper.Instance.ExeNonquery(sql);
+            if (ids != "") DBHelper.Instance.ExeNonquery(sql);
             lv_lists.DataBind();
         }
         protected void lb_update_order_Click(object sender, EventArgs e)

@@ -83,7 +83,7 @@ namespace ServiceDesk.Admin
                         catch { }
 
 
-                        Page.RegisterStartupScript("initimg", "<script>ResetImg('"+image_small.Text+"','"+image_small.Text+"');</script>");
+                        Page.RegisterStartupScript("initimg", "<script>ResetImg('"+HttpUtility.JavaScriptStringEncode(image_small.Text)+"','"+HttpUtility.JavaScriptStringEncode(image_small.Text)+"');</script>");
                     }
                 }
             }  

@@ -40,7 +40,7 @@ namespace oa.admin
                 {
                     string[] con = line.Split(';');
 
-                    if (con[1].Trim().ToLower() != "")
+                    if (con.Length > 1 && con[1].Trim().ToLower() != "")
                     {
                         List<ADUserInfo> list = ADHelper.SearchAdUsers("", con[1].Trim().ToLower());
                         SqlConnection sqlCon = new SqlConnection(Helper.GetCon());
@@ -48,7 +48,8 @@ namespace oa.admin
                         sqlCmd.Connection = sqlCon;
                         sqlCmd.CommandTimeout = 900;
                         sqlCon.Open();
-
+                        try
+                        {
                         foreach (ADUserInfo user in list)
                         {
                             array2.Add(user.Username);
@@ -86,8 +87,11 @@ namespace oa.admin
                             sqlCmd.Parameters.Clear();
 
                         }
-
-                        sqlCon.Close();
+                        }
+                        finally
+                        {
+                            sqlCon.Close();
+                        }
                     }
                 }
             }
