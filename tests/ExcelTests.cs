@@ -115,8 +115,14 @@ public class ExcelTests
         Assert.Contains("导入成功", b.PostFiles(null, "ctl00$body$Button1", Xl.File("ctl00$body$FileUpload1", x)).Html);
         Assert.Equal("M1=new,M2=two,M9=keep", Makers());
 
-        b.PostFiles(new Dictionary<string, string> { { "ctl00$body$cb_del", "on" } }, "ctl00$body$Button1", Xl.File("ctl00$body$FileUpload1", x));
+        var del = new Dictionary<string, string> { { "ctl00$body$cb_del", "on" } };
+        b.PostFiles(del, "ctl00$body$Button1", Xl.File("ctl00$body$FileUpload1", Xl.Make(new[] { "code", "name" }, new[] { "M3", "three" })));
+        Assert.Equal("M1=new,M2=two,M9=keep", Makers());
+        b.PostFiles(del, "ctl00$body$Button1", Xl.File("ctl00$body$FileUpload1", x));
         Assert.Equal("M1=new,M2=two", Makers());
+
+        site.Scalar("update excelTemplate set excelname='a<b>''c' where tblname='purchase_maker'");
+        Assert.Contains("href='../template/a&lt;b&gt;&#39;c.xlsx'", b.Get(b.Url).Html);
     }
 
     string Makers()

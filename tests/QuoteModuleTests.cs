@@ -119,6 +119,8 @@ public class QuoteModuleTests
         b.Post(D("txt_tags", "j32fast", "txt_contactname", "Li", "txt_mobile", "1390"), B + "lb_search");
         Assert.Equal(1, Rows(b.Html));
         Assert.Contains("J32B", b.Html);
+        b.Post(D("hf_ids", ""), B + "btn_del");
+        Assert.Contains("lbl_total\">1<", b.Html);
         b.Post(D("txt_tags", "", "txt_contactname", "", "txt_mobile", "", "hf_ids", b1 + "," + c1), B + "btn_del");
         Assert.Contains("lbl_total\">0<", b.Html);
         Assert.Equal(1, Id("select count(*) from purchase_supply where supplycode like 'J32%'"));
@@ -136,8 +138,8 @@ public class QuoteModuleTests
         b.Get("quote/redirect.aspx?t=supply&code=J32NEW");
         Assert.EndsWith("Supply_Addedit.aspx?id=" + id, b.Url);
         Assert.Contains("value=\"J32 New\"", b.Html);
-        b.Post(D("mobile", "1382"), B + "edit");
-        Assert.Equal("1382", site.Scalar("select mobile from purchase_supply where id=" + id));
+        b.Post(D("mobile", "1382", "supplyname", "J32 O'Neil"), B + "edit");
+        Assert.Equal("1382 J32 O'Neil", string.Join(" ", site.Table("select mobile, supplyname from purchase_supply where id=" + id).Rows[0].ItemArray));
         b.Post(null, B + "delete");
         Assert.Equal(0, Id("select count(*) from purchase_supply where supplycode='J32NEW'"));
         Insert("insert into purchase_material(code,name) values('J32MAT','m')");

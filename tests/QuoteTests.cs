@@ -198,6 +198,9 @@ select @id", new SqlParameter("@p", p), new SqlParameter("@a", p + "-A"), new Sq
         b.Post(F("txt_quotecode", p, "txt_id", id2, "txt_customername", "Cust " + p + "b"), "ctl00$body$lb_search");
         Assert.DoesNotContain("quote_edit.aspx?id=" + id + "\"", b.Html);
         Assert.Contains("quote_edit.aspx?id=" + id2 + "\"", b.Html);
+        b.Post(F("txt_id", "x" + id2), "ctl00$body$lb_search");
+        Assert.Contains("ctl00$body$lb_search", b.Html);
+        Assert.DoesNotContain("quote_edit.aspx?id=" + id2 + "\"", b.Html);
         b.Post(F("txt_id", "", "txt_customername", "", "ddl_status", "1"), "ctl00$body$lb_search");
         Assert.DoesNotContain("quote_edit.aspx?id=" + id2 + "\"", b.Html);
 

@@ -23,7 +23,8 @@ namespace Quote
                 if (Request["t"] == "del")
                 {
                     // The ids pass through SafeIdList, so only integers reach the IN list.
-                    DBHelper.Instance.ExeNonquery(" delete from purchase_material where id in (" + SafeIdList(Request["ids"]) + ")");
+                    string ids = SafeIdList(Request["ids"]);
+                    if (ids != "") DBHelper.Instance.ExeNonquery(" delete from purchase_material where id in (" + ids + ")");
                     Response.End();
                 }
                 else

@@ -20,7 +20,7 @@ namespace Quote
                     string ids = SafeIdList(Request["ids"]);
                     // Headers and their items are removed in one batch, using the same
                     // integer-only id list.
-                    DBHelper.Instance.ExeNonquery(" delete from purchase_quote where id in (" + ids + "); delete from purchase_quote_items where quoteid in (" + ids + ") ");
+                    if (ids != "") DBHelper.Instance.ExeNonquery(" delete from purchase_quote where id in (" + ids + "); delete from purchase_quote_items where quoteid in (" + ids + ") ");
 
                 }
                 else
@@ -61,8 +61,9 @@ from  purchase_quote
   where 1=1 ";
                 if (txt_id.Text != "")
                 {
-                    // int.Parse throws when the id box holds anything but a whole number.
-                    strSql += " and id=" + int.Parse(txt_id.Text);
+                    // An id box that holds anything but a whole number matches no quote.
+                    int n;
+                    strSql += int.TryParse(txt_id.Text, out n) ? " and id=" + n : " and 1=0";
                 }
 
 

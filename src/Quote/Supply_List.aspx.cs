@@ -33,7 +33,7 @@ namespace Quote
                 // hf_ids carries comma-separated row ids, and only the integer entries are kept.
                 string ids = SafeIdList(Request["hf_ids"]);
                 string strSql = " delete from purchase_supply where id in (" + ids + ") ";
-                DBHelper.Instance.ExeNonquery(strSql);
+                if (ids != "") DBHelper.Instance.ExeNonquery(strSql);
                 // Rebinding through the data source refreshes the rows and fires Selected, which
                 // updates the total.
                 lv_lists.DataBind();

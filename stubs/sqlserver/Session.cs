@@ -8,6 +8,7 @@ class Session : IDisposable
     readonly string dir, loginDb; readonly Tr tr;
     public string Db; public SqliteConnection C; public Tds O;
     public int TranCount; public long RowCount;
+    public bool Inserted; // a row was inserted in this batch: SCOPE_IDENTITY() is NULL until then
     bool noCount, fmtOnly, inProc;
     static readonly bool Trace = Environment.GetEnvironmentVariable("SQLSTUB_TRACE") == "1";
     Dictionary<string, object> V = new(StringComparer.OrdinalIgnoreCase);
@@ -89,6 +90,7 @@ class Session : IDisposable
         foreach (var b in script.Batches)
         {
             if (args == null) { V.Clear(); VT.Clear(); }
+            Inserted = false;
             foreach (var st in b.Statements) Run(st);
         }
     }
@@ -121,7 +123,7 @@ class Session : IDisposable
             case InsertStatement or UpdateStatement or DeleteStatement:
                 {
                     if (fmtOnly) break;
-                    var n = NonQuery(tr.T(st)); RowCount = n;
+                    var n = NonQuery(tr.T(st)); RowCount = n; Inserted |= st is InsertStatement && n > 0;
                     Done(st is InsertStatement ? 0xC3 : st is UpdateStatement ? 0xC5 : 0xC4, n); break;
                 }
             case DeclareVariableStatement d:

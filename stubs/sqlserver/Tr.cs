@@ -159,6 +159,7 @@ class Tr
             var nm = arg.Split('.').Last().Trim('[', ']', '"', ' ');
             return "(SELECT id FROM sysobjects WHERE name = " + Lit(nm) + ")";
         }
+        if (lname == "scope_identity" && !s.Inserted) return "NULL";
         if (lname == "scope_identity" || lname == "ident_current") return "last_insert_rowid()";
         var args = fc.Parameters.Count == 1 && fc.Parameters[0] is ColumnReferenceExpression { ColumnType: ColumnType.Wildcard } ? "*" : string.Join(", ", fc.Parameters.Select(T));
         var sb = new StringBuilder(Rename.TryGetValue(name, out var r) ? r : name).Append('(');

@@ -35,7 +35,7 @@ namespace quote.Admin
             {
 
                 string excelname = DBHelper.Instance.ExeScalar("select excelname from excelTemplate where tblname='" + SqlText(tbl) + "'")?.ToString() ?? "";
-                lbl_exceltemplate.Text = "<a href='../template/"+excelname+".xlsx'>下载模板</a>";
+                lbl_exceltemplate.Text = "<a href='../template/"+HttpUtility.HtmlEncode(excelname)+".xlsx'>下载模板</a>";
             }
         }
 
@@ -49,12 +49,8 @@ namespace quote.Admin
                 {
                     return;
                 }
-                fileAddr = "../temp/" + DateTime.Now.ToString("yyyyMMddHHmmss") + extension;
+                fileAddr = "../temp/" + DateTime.Now.ToString("yyyyMMddHHmmss") + Guid.NewGuid().ToString("N") + extension;
                 FileUpload1.SaveAs(Server.MapPath(fileAddr));
-                if (cb_del.Checked)//删除原数据
-                {
-                    DBHelper.Instance.ExeNonquery(" truncate table " + SqlName(tbl));
-                }
             }
             else
             {
@@ -90,7 +86,15 @@ namespace quote.Admin
                 dic2.Add(str, dic_cfg[str]);
             }
 
-
+            if (dic2.Count == 0)
+            {
+                Helper.Result(this, "Excel中没有与模板对应的列");
+                return;
+            }
+            if (cb_del.Checked)//删除原数据，在文件读出并与模板对上之后
+            {
+                DBHelper.Instance.ExeNonquery(" truncate table " + SqlName(tbl));
+            }
 
             ImportData(dt, dic2);
             try { System.IO.File.Delete(Server.MapPath(fileAddr)); }
@@ -113,9 +117,9 @@ namespace quote.Admin
             cmd.Connection = sc;
 
             sc.Open();
+            try
+            {
 
-
-           
             string pcode = "";
             string sql = "";
             foreach (DataRow dr in dtSource.Rows)
@@ -174,8 +178,11 @@ namespace quote.Admin
 
 
             }
-
-            sc.Close();
+            }
+            finally
+            {
+                sc.Close();
+            }
         }
 
         private static string SqlName(string name)

@@ -62,7 +62,8 @@ from purchase_bom  where 1=1 ";
 
             if (txt_id.Text != "")
             {
-                sql += " and id=" + int.Parse(txt_id.Text);
+                int n;
+                sql += int.TryParse(txt_id.Text, out n) ? " and id=" + n : " and 1=0";
             }
             if (txt_productcode.Text != "")
             {

@@ -18,7 +18,12 @@ namespace Quote.Quote
 
         protected void txt_add_Click(object sender, EventArgs e)
         {
-            decimal rate = decimal.Parse(txt_rate.Text, CultureInfo.InvariantCulture);
+            decimal rate;
+            if (!decimal.TryParse(txt_rate.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out rate))
+            {
+                Helper.Result(this, "汇率必须是数字");
+                return;
+            }
             object id = DBHelper.Instance.ExeScalar(" insert into purchase_param(paramname,types,rate) values ('" + txt_cat.Text.Replace("'", "''") + "','currency'," + rate.ToString(CultureInfo.InvariantCulture) + ");  select SCOPE_IDENTITY() ");
 
             DBHelper.Instance.ExeNonquery(" update purchase_param set orderid=" + id + " where id=" + id);

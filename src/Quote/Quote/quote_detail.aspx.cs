@@ -23,7 +23,7 @@ namespace quote.quote
 
             decimal t = decimal.Parse(materialfee.Text) + decimal.Parse(workfee.Text) + decimal.Parse(mgrfee.Text) + decimal.Parse(profitfee.Text) + decimal.Parse(adjustfee.Text) + decimal.Parse(toolingcost.Text);
 
-            total.Text = t.ToString("#.##");
+            total.Text = t.ToString("0.##");
 
         }
         public void Child(string id)

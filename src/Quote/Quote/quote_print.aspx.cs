@@ -30,7 +30,7 @@ namespace quote.quote
             lt_intro.Text = dr["quotecode"] + " v" + dr["revision"];
             decimal t = decimal.Parse(materialfee.Text) + decimal.Parse(workfee.Text) + decimal.Parse(mgrfee.Text) + decimal.Parse(profitfee.Text) + decimal.Parse(adjustfee.Text) + decimal.Parse(toolingcost.Text);
 
-            total.Text = t.ToString("#.##");
+            total.Text = t.ToString("0.##");
 
             rpt_list.DataSource = ds.Tables[1];
             rpt_list.DataBind();

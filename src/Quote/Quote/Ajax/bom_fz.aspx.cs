@@ -46,7 +46,7 @@ insert into purchase_bom_items(
 SELECT    mcode, mname
       ,[Spec]   ,[size]    ,[kg]      ,[maker]
       ,[num]  ,[unit]   ,[cadcode]    ,[note]  , " + nid?.ToString() + "  FROM purchase_bom_items where bomid= " + bomid.ToString();
-                DBHelper.Instance.ExeNonquery(sql);
+                if (nid != null) DBHelper.Instance.ExeNonquery(sql);
 
 
                 Response.Write(nid);
