@@ -39,8 +39,8 @@ public class DataTests
         site.Scalar("delete from purchase_categories where iscat=0; insert into purchase_categories(catname,parentid,iscat,code) values('Other',0,0,'X0')");
         Import(b, "productlist", false, new[] { "原料分类", "原材料", "物料编号", "P1", "物料名称", "Steel", "参考价格", "2.5" }, new[] { "原料分类", "无此分类", "物料编号", "P9", "物料名称", "Lost" });
         string id = site.Scalar("select id from purchase_categories where code='P1'").ToString();
-        Import(b, "productlist", false, new[] { "原料分类", "原材料", "物料编号", "P1", "物料名称", "Iron", "货币", "USD" });
-        Assert.Equal("Other=X0=,Iron=P1=USD", Col("select catname, code, isnull(currency,'') from purchase_categories where iscat=0 order by id"));
+        Import(b, "productlist", false, new[] { "原料分类", "原材料", "物料编号", "P1", "物料名称", "Iron's", "货币", "USD" });
+        Assert.Equal("Other=X0=,Iron's=P1=USD", Col("select catname, code, isnull(currency,'') from purchase_categories where iscat=0 order by id"));
         Assert.Equal(id, site.Scalar("select id from purchase_categories where code='P1'").ToString());
         Import(b, "productlist", true, new[] { "原料分类", "外购件", "物料编号", "P2", "物料名称", "Bolt", "当前库存", "na" });
         Assert.Equal("Bolt=P2=0", Col("select catname, code, cast(currentinstore as int) from purchase_categories where iscat=0"));

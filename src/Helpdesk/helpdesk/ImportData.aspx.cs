@@ -213,7 +213,6 @@ namespace helpdesk.helpdesk
             {
                 cat1str = dr["原料分类"].ToString();
                 catname = dr["物料名称"].ToString();
-                catname = catname.Replace("'", "");
                 code = dr["物料编号"].ToString();
                 piece = dr["单位"].ToString();
                 spec = dr["规格型号"].ToString();
