@@ -89,7 +89,7 @@ public class ExcelHelper
 /// </summary>
 public class JsonHelper
 {
-    public static string DateTableToJson(DataTable dt)
+    public static string DataTableToJson(DataTable dt)
     {
         return JsonConvert.SerializeObject(dt, new Newtonsoft.Json.Converters.IsoDateTimeConverter { DateTimeFormat = "yyyy-MM-dd HH:mm:ss" });
     }

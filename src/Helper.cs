@@ -69,19 +69,19 @@ public class RoleHelper
     /// </summary>
     static bool GetRole(string key, string rolelist)
     {
-        bool isadmin = false;
+        bool inRole = false;
 
         if (HttpContext.Current.Session[key] != null)
         {
             // The session value is parsed with bool.Parse, so it must hold a bool or its text
             // form.
-            isadmin = bool.Parse(HttpContext.Current.Session[key].ToString());
+            inRole = bool.Parse(HttpContext.Current.Session[key].ToString());
         }
         else
         {
             if (UserHelper.IsInAnyRoles(rolelist))
             {
-                isadmin = true;
+                inRole = true;
 
                 HttpContext.Current.Session[key] = true;
 
@@ -89,7 +89,7 @@ public class RoleHelper
         }
 
 
-        return isadmin;
+        return inRole;
 
     }
     /// <summary>
@@ -197,7 +197,7 @@ public class CopyRight
 public class ModelTools
 {
     //属性复制
-    public static void CopyModel(object target, object source, string exclud = "")
+    public static void CopyModel(object target, object source, string exclude = "")
     {
         Type t1 = target.GetType();
         Type t2 = source.GetType();
@@ -212,10 +212,10 @@ public class ModelTools
             {
                 if (pinfo.CanWrite)
                 {
-                    if (p.Name.ToString() != "id" && p.Name.ToString() != "guid" &&
-                        p.Name.ToString() != "guid2" && p.Name.ToString() != "createdate"
+                    if (p.Name != "id" && p.Name != "guid" &&
+                        p.Name != "guid2" && p.Name != "createdate"
 
-                        && p.Name.ToString() != "isu8" && p.Name.ToString() != exclud)
+                        && p.Name != "isu8" && p.Name != exclude)
                         pinfo.SetValue(target, p.GetValue(source));  //将source属性的值赋给target的相同属性
 
 
@@ -364,9 +364,7 @@ public class DtHelper
     {
         string[] week = new string[] { "周日", "周一", "周二", "周三", "周四", "周五", "周六" };
 
-        string day = week[Convert.ToInt32(dt.DayOfWeek)];
-
-        return day;
+        return week[(int)dt.DayOfWeek];
 
     }
 
@@ -457,9 +455,7 @@ public class FixPrice
     /// </summary>
     public static string GetMaterial(int id)
     {
-        string sqlCmd = "";
-
-        sqlCmd = @"
+        string sqlCmd = @"
 
  
 select SUM(num*price*rate) from
@@ -484,12 +480,10 @@ SELECT  paramname, types,rate   FROM purchase_param where types='currency'
     /// </summary>
     public static void Fix1Material(string  id)
     {
-        string sqlCmd = "";
-
         // The inner join drops any item whose currency has no 'currency' row in purchase_param.
         // With no matching items (or none with a price), materialfee is set to 0. Example: 10 x 3
         // at rate 1 plus 5 x 2 at rate 7 gives 30 + 70 = 100.
-        sqlCmd = @"
+        string sqlCmd = @"
 
 declare @sum decimal(10,4)
 
@@ -599,11 +593,11 @@ public class MailHelper
     /// The first result table is the quote row and the second is its items. Rows[0] throws when no
     /// quote has this id.
     /// </summary>
-    public static string GetMailContentQuote(int bid)
+    public static string GetMailContentQuote(int quoteid)
     {
         // "remarks note" names the column note, so item rows read the same "Note" column as the
         // BOM mail.
-        DataSet ds = DBHelper.Instance.ExeDataSet(" select * from purchase_quote where id=" + bid.ToString() + ";  select itemcode,itemname, num quantity,unit uom,mpn,maker manufacturer,remarks note from purchase_quote_items where quoteid=" + bid.ToString() + "");
+        DataSet ds = DBHelper.Instance.ExeDataSet(" select * from purchase_quote where id=" + quoteid.ToString() + ";  select itemcode,itemname, num quantity,unit uom,mpn,maker manufacturer,remarks note from purchase_quote_items where quoteid=" + quoteid.ToString());
 
 
         string tpl = System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath("~/template/Quote.htm"));
@@ -632,18 +626,15 @@ public class MailHelper
         tpl = tpl.Replace("$price$", dr["price"].ToString());
 
 
-        string strtr = "";
-        strtr = "<table class=tbl>";
+        string strtr = "<table class=tbl>";
 
         strtr += "<tr>\r\n<td width=80>Code</td> \r\n<td  width=100>Name</td>  \r\n<td  width=80>Quantity</td> \r\n<td  width=80>UOM</td> \r\n<td  width=80>MPN</td>\r\n<td  width=80>Manufacture</td> \r\n<td  width=300>Note</td>  </tr>";
 
-        if (strtr == null) strtr = "";
         // Column lookup by name ignores case, so "Quantity" and "Manufacturer" find the lower-case
         // columns.
         foreach (DataRow r in ds.Tables[1].Rows)
         {
-            string str = "";
-            str = "<tr>";
+            string str = "<tr>";
             str += "<td>" + HtmlText(r["itemcode"]) + "</td>";
             str += "<td>" + HtmlText(r["itemname"]) + "</td>";
             str += "<td>" + HtmlText(r["Quantity"]) + "</td>";
@@ -672,7 +663,7 @@ public class MailHelper
     /// </summary>
     public static string GetMailContentBom(int bid)
     {
-        DataSet ds = DBHelper.Instance.ExeDataSet(" select * from purchase_bom where id=" + bid.ToString() + "; select mcode itemcode, mname itemname, num quantity,unit uom,mpn,maker manufacturer,note from purchase_bom_items where bomid=" + bid.ToString() + "");
+        DataSet ds = DBHelper.Instance.ExeDataSet(" select * from purchase_bom where id=" + bid.ToString() + "; select mcode itemcode, mname itemname, num quantity,unit uom,mpn,maker manufacturer,note from purchase_bom_items where bomid=" + bid.ToString());
 
 
         string tpl = System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath("~/template/bom.htm"));
@@ -689,17 +680,13 @@ public class MailHelper
         tpl = tpl.Replace("$customername$", HtmlText(dr["customername"]));
         tpl = tpl.Replace("$note$", HtmlText(dr["note"]));
 
-        string strtr = "";
-
-        strtr = "<table class=tbl>";
+        string strtr = "<table class=tbl>";
 
         strtr += "<tr>\r\n<td width=80>Code</td> \r\n<td  width=100>Name</td>  \r\n<td  width=80>Quantity</td> \r\n<td  width=80>UOM</td> \r\n<td  width=80>MPN</td>\r\n<td  width=80>Manufacture</td> \r\n<td  width=300>Note</td>  </tr>";
 
-        if (strtr == null) strtr = "";
         foreach (DataRow r in ds.Tables[1].Rows)
         {
-            string str = "";
-            str = "<tr>";
+            string str = "<tr>";
             str += "<td>" + HtmlText(r["itemcode"]) + "</td>";
             str += "<td>" + HtmlText(r["itemname"]) + "</td>";
             str += "<td>" + HtmlText(r["Quantity"]) + "</td>";
@@ -734,19 +721,19 @@ public class MailHelper
 
             System.Data.DataTable dt = Helper.ReadConfigXml("~/app_data/email.xml");
 
-            string username = Helper.ReadConfigValue(dt, "username").ToString();
-            string password = Helper.ReadConfigValue(dt, "password").ToString();
-            string smtp = Helper.ReadConfigValue(dt, "smtp").ToString();
-            string mail = Helper.ReadConfigValue(dt, "mail").ToString();
-            string port = Helper.ReadConfigValue(dt, "port").ToString();
-            string organizer= Helper.ReadConfigValue(dt, "organizer").ToString();
+            string username = Helper.ReadConfigValue(dt, "username");
+            string password = Helper.ReadConfigValue(dt, "password");
+            string smtp = Helper.ReadConfigValue(dt, "smtp");
+            string mail = Helper.ReadConfigValue(dt, "mail");
+            string port = Helper.ReadConfigValue(dt, "port");
+            string organizer= Helper.ReadConfigValue(dt, "organizer");
 
 
             bool isssl = false;
             // A missing or unreadable "isssl" entry leaves SSL off.
             try
             {
-                isssl = Helper.ReadConfigValue(dt, "isssl").ToString() == "1" ? true : false;
+                isssl = Helper.ReadConfigValue(dt, "isssl") == "1";
             }
             catch { }
 
@@ -817,7 +804,7 @@ public class MailHelper
 
 
         //获取时区
-        int tz = int.Parse(Helper.GetWebconfig("timezone").ToString());
+        int tz = int.Parse(Helper.GetWebconfig("timezone"));
         //+ 时区
         startTime = startTime.AddHours(tz);
         endTime = endTime.AddHours(tz);
@@ -848,7 +835,7 @@ public class MailHelper
             {
                 if (name.Contains("@"))
                 {
-                    sb.AppendLine("ATTENDEE;ROLE=REQ-PARTICIPANT;RSVP=TRUE:mailto:" + name + "");
+                    sb.AppendLine("ATTENDEE;ROLE=REQ-PARTICIPANT;RSVP=TRUE:mailto:" + name);
                 }
             }
         }
@@ -871,7 +858,7 @@ public class MailHelper
         }
         else
         {
-            sb.AppendLine("ORGANIZER;CN=\"" + orgUsername + "\":mailto:" + orgEmail + "");
+            sb.AppendLine("ORGANIZER;CN=\"" + orgUsername + "\":mailto:" + orgEmail);
         }
         
 
@@ -880,8 +867,8 @@ public class MailHelper
         // UID ties a cancel or an update to the event it replaces, and calendar clients keep the
         // copy with the highest SEQUENCE. Callers must reuse the guid and raise seq for each
         // change to the same meeting.
-        sb.AppendLine("SEQUENCE:" + seq.ToString()+"");
-        sb.AppendLine("UID:" + guid + "");
+        sb.AppendLine("SEQUENCE:" + seq.ToString());
+        sb.AppendLine("UID:" + guid);
         sb.AppendLine("LOCATION:" + location);
         sb.AppendLine("SUMMARY;LANGUAGE=en-us:" + subject);
         sb.AppendLine("BEGIN:VALARM");
@@ -1091,7 +1078,7 @@ public class ORMHelper
         string fieldName = "";
         string cid = "";
 
-        string sqlCmd = " select * from " + dbname + " where id=" + id.ToString() + "";
+        string sqlCmd = " select * from " + dbname + " where id=" + id.ToString();
 
 
         DataSet ds = DBHelper.Instance.ExeDataSet(sqlCmd);
@@ -1166,10 +1153,10 @@ public class ORMHelper
                         {
                             cid = cid.Substring(4);
                         }
-                        RadioButtonList ddl = (RadioButtonList)item;
+                        RadioButtonList rbl = (RadioButtonList)item;
                         try
                         {
-                            ddl.Items.FindByValue(dr[cid].ToString()).Selected = true;
+                            rbl.Items.FindByValue(dr[cid].ToString()).Selected = true;
                         }
                         catch { }
                     }
@@ -1199,7 +1186,7 @@ public class ORMHelper
         string fieldName = "";
         string cid = "";
 
-        string sqlCmd = " select * from " + dbname + " where id=" + id.ToString() + "";
+        string sqlCmd = " select * from " + dbname + " where id=" + id.ToString();
 
 
         DataSet ds = DBHelper.Instance.ExeDataSet(sqlCmd);

@@ -140,24 +140,24 @@ public class Helper
     {
         DataTable dt = ReadConfigXml("~/app_data/email.xml");
         MailMessage msg = new MailMessage();
-        msg.From = new MailAddress(ReadConfigValue(dt, "mail").ToString(), ReadConfigValue(dt, "friendlyname").ToString());
+        msg.From = new MailAddress(ReadConfigValue(dt, "mail"), ReadConfigValue(dt, "friendlyname"));
         msg.To.Add(to);
         msg.Subject = subject;
         msg.Body = body;
         msg.IsBodyHtml = true;
-        SmtpClient client = new SmtpClient(ReadConfigValue(dt, "smtp").ToString(), int.Parse(ReadConfigValue(dt, "port").ToString()));
-        client.EnableSsl = ReadConfigValue(dt, "isssl").ToString() == "1";
+        SmtpClient client = new SmtpClient(ReadConfigValue(dt, "smtp"), int.Parse(ReadConfigValue(dt, "port")));
+        client.EnableSsl = ReadConfigValue(dt, "isssl") == "1";
         client.UseDefaultCredentials = false;
-        client.Credentials = new NetworkCredential(ReadConfigValue(dt, "username").ToString(), ReadConfigValue(dt, "password").ToString());
+        client.Credentials = new NetworkCredential(ReadConfigValue(dt, "username"), ReadConfigValue(dt, "password"));
         client.Send(msg);
     }
 
     public static void SendmailViaEWS(string to, string subject, string body)
     {
         DataTable dt = ReadConfigXml("~/app_data/email.xml");
-        ExchangeService service = new ExchangeService((ExchangeVersion)Enum.Parse(typeof(ExchangeVersion), ReadConfigValue(dt, "ews_exchangeversion").ToString()));
-        service.Credentials = new WebCredentials(ReadConfigValue(dt, "ews_username").ToString(), ReadConfigValue(dt, "ews_password").ToString(), ReadConfigValue(dt, "ews_domain").ToString());
-        service.Url = new Uri(ReadConfigValue(dt, "ews_exchangewebservice").ToString());
+        ExchangeService service = new ExchangeService((ExchangeVersion)Enum.Parse(typeof(ExchangeVersion), ReadConfigValue(dt, "ews_exchangeversion")));
+        service.Credentials = new WebCredentials(ReadConfigValue(dt, "ews_username"), ReadConfigValue(dt, "ews_password"), ReadConfigValue(dt, "ews_domain"));
+        service.Url = new Uri(ReadConfigValue(dt, "ews_exchangewebservice"));
         EmailMessage message = new EmailMessage(service);
         message.Subject = subject;
         message.Body = new MessageBody(BodyType.HTML, body);

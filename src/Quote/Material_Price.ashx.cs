@@ -26,7 +26,7 @@ namespace Quote
                 string sql = @"  select * from  (select top 5 ROW_NUMBER()  Over (ORDER BY ID desc)  as  name, price as value from purchase_hisprice where matid=" + matid + @" order by id desc ) A order by name desc ";
                 // Results are cached per material under "pris-" plus its id.
                 DataSet ds = Helper.GetCache("pris-" + matid, sql) as DataSet;
-                Response.Write(JsonHelper.DateTableToJson(ds.Tables[0]));
+                Response.Write(JsonHelper.DataTableToJson(ds.Tables[0]));
 
 
             }

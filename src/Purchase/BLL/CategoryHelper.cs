@@ -88,8 +88,7 @@ namespace Purchase.BLL
         public static DataSet GetCategory()
         {
             string sql = @" select id,catname, parentid,pinyin from  purchase_categories  where  iscat=1 order by parentid asc, pinyin asc   ";
-            var ds = Helper.GetCache("categories", sql) as DataSet;
-            return ds;
+            return Helper.GetCache("categories", sql) as DataSet;
         }
         /// <summary>
         /// 获得顶级类目数据集
@@ -132,8 +131,7 @@ namespace Purchase.BLL
         public static DataSet GetProductCount()
         {
             string sql = @" select parentid, COUNT(*) count from purchase_categories group by parentid ";
-            var ds = Helper.GetCache("productcount", sql) as DataSet;
-            return ds;
+            return Helper.GetCache("productcount", sql) as DataSet;
         }
         public static void BindCategory1(DropDownList ddl_category1)
         {

@@ -32,7 +32,7 @@ namespace ellera.ellera
 
                     DataSet ds2 = DBHelper.Instance.ExeDataSet(sql1);
 
-                    string json = JsonHelper.DateTableToJson(ds2.Tables[0]);
+                    string json = JsonHelper.DataTableToJson(ds2.Tables[0]);
 
                     Response.Write(json);
 

@@ -33,7 +33,7 @@ namespace mould.mould.ajax
 
             var ds= DBHelper.Instance.ExeDataSet(sql);
 
-            var json = JsonHelper.DateTableToJson(ds.Tables[0]);
+            var json = JsonHelper.DataTableToJson(ds.Tables[0]);
 
             Response.Write(json);
         }
