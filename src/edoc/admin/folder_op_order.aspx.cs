@@ -31,11 +31,11 @@ namespace edoc.admin
                 string strsql = "";
                 foreach (string s in arr_order)
                 {
-                    int uid;
-                    if (s != "" && int.TryParse(s, out uid))
+                    int catId;
+                    if (s != "" && int.TryParse(s, out catId))
                     {
                         // The types condition keeps updates inside this tree.
-                        strsql += " update category set orderid=" + i + " where types='" + types.Replace("'", "''") + "' and id=" + uid + " ;  ";
+                        strsql += " update category set orderid=" + i + " where types='" + types.Replace("'", "''") + "' and id=" + catId + " ;  ";
                         i++;
                     }
                 }

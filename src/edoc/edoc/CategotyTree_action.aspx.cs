@@ -172,8 +172,7 @@ namespace edoc.edoc
 
         protected void btn_new_Click(object sender, EventArgs e)
         {
-            // ret is used as the new category's id below.
-            object ret = PageTreeHelper.AddTree(treeid, txt_foldername.Text, types);
+            object newId = PageTreeHelper.AddTree(treeid, txt_foldername.Text, types);
 
             // Checked boxes are posted comma-joined, for example "All Roles,Sales", and stored as
             // "All Roles;Sales;". This is the format the edit view parses. With none checked, ""
@@ -190,9 +189,9 @@ namespace edoc.edoc
             }
             string catcode = txt_catcode.Text;
             // An empty code defaults to the new category's id.
-            if (catcode == "") catcode = ret.ToString();
+            if (catcode == "") catcode = newId.ToString();
 
-            DBHelper.Instance.ExeNonquery("update category set  catcode='" + catcode.Replace("'", "''") + "',  roles='" + roles.Replace("'", "''") + "' where id=" + ret);
+            DBHelper.Instance.ExeNonquery("update category set  catcode='" + catcode.Replace("'", "''") + "',  roles='" + roles.Replace("'", "''") + "' where id=" + newId);
             Cache.Remove("treecat");
             Session["treecat"] = null;
             // Reloads the parent window's tree at this node and closes the dialog.
@@ -253,17 +252,17 @@ namespace edoc.edoc
                         //将移动节点
 
 
-                        string sql_path = DBHelper.Instance.ExeScalar(" select path from  category where id=" + treeid)?.ToString() ?? "";
+                        string node_path = DBHelper.Instance.ExeScalar(" select path from  category where id=" + treeid)?.ToString() ?? "";
                         //将要移动的父节点
 
-                        var folder_dt_for_move = DBHelper.Instance.ExeScalar("select path from category where id=" + ddl_parentname.SelectedItem.Value)?.ToString() ?? "";
+                        var target_path = DBHelper.Instance.ExeScalar("select path from category where id=" + ddl_parentname.SelectedItem.Value)?.ToString() ?? "";
 
 
                         // A category with an empty path is treated as root and is not moved. Paths
                         // end with '.', so the descendant check cannot confuse ".4." with ".41.":
                         // moving ".4." under ".41." is allowed, and moving it under ".4.1." is
                         // refused.
-                        if (sql_path == "")
+                        if (node_path == "")
                         {
                             Helper.Result(this, "无法移动根分类");
                             return;
@@ -271,7 +270,7 @@ namespace edoc.edoc
 
                         //被移动的路径. 开始是否在. 将要移动的节点里   如   path是. 4.   将要移动的路径 4.1.  38.  . 1.1为错误的移动
 
-                        if (folder_dt_for_move.StartsWith(sql_path))
+                        if (target_path.StartsWith(node_path))
                         {
                             Helper.Result(this, "无法将类别移到自己子类中");
                             return;
@@ -316,7 +315,7 @@ namespace edoc.edoc
                     strSql = " update category set  pid=" + parent_id + "  where id=" + treeid;
 
 
-                    object ret = DBHelper.Instance.ExeScalar(strSql);
+                    DBHelper.Instance.ExeScalar(strSql);
 
                     // For example, node 7 named "Bolts" moved under a parent with path ".2." and
                     // fullcatname "/Metal" gets ".2.7." and "/Metal/Bolts".

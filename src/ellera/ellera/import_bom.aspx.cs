@@ -33,7 +33,6 @@ namespace ellera.ellera
             }
             else
             {
-                string fileLocation = string.Empty;
                 string path = AppHelper.GetAppPath() + "temp/";
                 string filepath = Server.MapPath(path);
                 if (!System.IO.Directory.Exists(filepath))
@@ -41,7 +40,7 @@ namespace ellera.ellera
                     System.IO.Directory.CreateDirectory(filepath);
                 }
                 string filename = Guid.NewGuid().ToString() + System.IO.Path.GetFileName(f.FileName);
-                fileLocation = filepath + filename;
+                string fileLocation = filepath + filename;
                 f.SaveAs(fileLocation);
 
                 var dtexcel= ExcelHelper.ExcelToTable(path+filename );

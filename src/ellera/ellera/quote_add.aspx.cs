@@ -20,10 +20,10 @@ namespace ellera.ellera
 
 
                 DataTable dt = Helper.ReadConfigXml("~/app_data/quote.xml");
-                mgrrate.Text = Helper.ReadConfigValue(dt, "管理费率").ToString();
-                profitrate.Text = Helper.ReadConfigValue(dt, "利润费率").ToString();
-                adjustrate.Text = Helper.ReadConfigValue(dt, "调整费率").ToString();
-                workprice.Text = Helper.ReadConfigValue(dt, "工时费用").ToString();
+                mgrrate.Text = Helper.ReadConfigValue(dt, "管理费率");
+                profitrate.Text = Helper.ReadConfigValue(dt, "利润费率");
+                adjustrate.Text = Helper.ReadConfigValue(dt, "调整费率");
+                workprice.Text = Helper.ReadConfigValue(dt, "工时费用");
 
                 dt_quotedate.Text = DateTime.Now.ToString("yyyy-MM-dd");
 
@@ -78,9 +78,9 @@ namespace ellera.ellera
                string bomid = this.bomid.Text;
 
                 string chksql =  "select COUNT(*) from purchase_quote where quotecode='" + quotecode.Text.Replace("'", "''") + "' and revision="+decimal.Parse(revision.Text).ToString();
-                object ob = DBHelper.Instance.ExeScalar(chksql);
+                object count = DBHelper.Instance.ExeScalar(chksql);
 
-                if (ob.ToString() != "0")
+                if (count.ToString() != "0")
                 {
                     Helper.Result(this, "同版本的报价单号已经存在");
                     return;
@@ -93,7 +93,7 @@ namespace ellera.ellera
                 }
 
 
-                object repidmax = ORMHelper.Add(pnl_rotate, "purchase_quote", "id");
+                object quoteId = ORMHelper.Add(pnl_rotate, "purchase_quote", "id");
 
 
 
@@ -101,15 +101,15 @@ namespace ellera.ellera
                     " \r\n" +
                     @"insert into purchase_quote_items(
 ItemCode,ItemName,Spec,maker,num,unit,cadcode,supplycode,supplyname,Price,Currency,leadtime,quoteid)
-select mcode,mname,a.spec,a.maker,num,a.unit,a.cadcode,supplycode,supplyname,price,currency,leadtime," + repidmax + @" from ( select * from purchase_bom_items where bomid=" + int.Parse(bomid).ToString() + @") A  
+select mcode,mname,a.spec,a.maker,num,a.unit,a.cadcode,supplycode,supplyname,price,currency,leadtime," + quoteId + @" from ( select * from purchase_bom_items where bomid=" + int.Parse(bomid).ToString() + @") A  
 left join purchase_material B on A.mcode=B.code ";
 
                 DBHelper.Instance.ExeNonquery(childsql);
 
-                FixPrice.Fix1Material(repidmax.ToString());
-                FixPrice.Fix2Price(repidmax.ToString());
+                FixPrice.Fix1Material(quoteId.ToString());
+                FixPrice.Fix2Price(quoteId.ToString());
 
-                Helper.Result(this, "保存成功", "quote_edit.aspx?id=" + repidmax);
+                Helper.Result(this, "保存成功", "quote_edit.aspx?id=" + quoteId);
 
 
  

@@ -102,28 +102,28 @@ order by orderid asc   ".Replace("@@@@", "根目录").Replace("$$$$", types.Repl
         /// <summary>
         /// 按父级关联列递归生成树节点 JSON
         /// </summary>
-        public string GetTreeJsonByTable(DataTable tabel, string idCol, string txtCol, string rela, object pId)
+        public string GetTreeJsonByTable(DataTable table, string idCol, string txtCol, string rela, object pId)
         {
             string jsonResult = string.Empty;
             treeResult.Append(treesb.ToString());
             treesb.Clear();
 
-            if (tabel.Rows.Count > 0)
+            if (table.Rows.Count > 0)
             {
                 treesb.Append("[");
                 string tmp = string.Format("{0}='{1}'", rela, pId);
-                DataRow[] drs_2 = tabel.Select(tmp);
-                if (drs_2.Length > 0)
+                DataRow[] drs = table.Select(tmp);
+                if (drs.Length > 0)
                 {
-                    foreach (DataRow dr_2 in drs_2)
+                    foreach (DataRow dr in drs)
                     {
-                        string tabID =  "{\"href\":\"#"+ dr_2[idCol]?.ToString()+"\",\"link\":\"false\", \"text\":" + JsonConvert.ToString(dr_2[txtCol]?.ToString());
-                        treesb.Append(tabID);
+                        string nodeJson =  "{\"href\":\"#"+ dr[idCol]?.ToString()+"\",\"link\":\"false\", \"text\":" + JsonConvert.ToString(dr[txtCol]?.ToString());
+                        treesb.Append(nodeJson);
 
-                        if (tabel.Select(string.Format("{0}='{1}'", rela, dr_2[idCol])).Length > 0)
+                        if (table.Select(string.Format("{0}='{1}'", rela, dr[idCol])).Length > 0)
                         {
                             treesb.Append(",\"nodes\":");
-                            GetTreeJsonByTable(tabel, idCol, txtCol, rela, dr_2[idCol]);
+                            GetTreeJsonByTable(table, idCol, txtCol, rela, dr[idCol]);
                             treeResult.Append(treesb.ToString());
                             treesb.Clear();
                         }

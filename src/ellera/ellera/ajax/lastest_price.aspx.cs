@@ -25,9 +25,9 @@ from purchase_quote_items inner join purchase_quote on purchase_quote_items.quot
 where purchase_quote_items.ItemCode='"+(itemcode ?? "").Replace("'", "''")+"' and customercode='"+(customercode ?? "").Replace("'", "''")+"' and purchase_quote.id<"+int.Parse(id).ToString()+" order by purchase_quote.id desc " ;
 
            
-            object restid = DBHelper.Instance.ExeScalar(sql);
-            if(restid == null)restid = "0";
-            Response.Write(restid);
+            object lastPrice = DBHelper.Instance.ExeScalar(sql);
+            if(lastPrice == null)lastPrice = "0";
+            Response.Write(lastPrice);
 
         }
     }

@@ -47,7 +47,7 @@ materialfee,materialrate,mgrrate,mgrfee,profitfee,profitrate,price,workprice,wor
   from purchase_quote where id=" + quoteid.ToString() +" select SCOPE_IDENTITY() ";
 
 
-            object restid = DBHelper.Instance.ExeScalar(sql2);
+            object newQuoteId = DBHelper.Instance.ExeScalar(sql2);
 
 
             string sql3=
@@ -79,10 +79,10 @@ select
  num,
  price,
  currency,
- remarks,"+restid+"  from purchase_quote_items where quoteid=" + quoteid.ToString();
+ remarks,"+newQuoteId+"  from purchase_quote_items where quoteid=" + quoteid.ToString();
 
             DBHelper.Instance.ExeNonquery(sql3);
-            Response.Write(restid);
+            Response.Write(newQuoteId);
 
         }
     }

@@ -10,11 +10,11 @@ namespace mould.mould.ajax
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            string id = Request["ids"].Replace("=","");
-            id = string.Join(",", id.Split(',').Select(x => x.Trim()).Where(x => x.Length > 0 && x.All(char.IsDigit)));
-             string sql = " select code as mcode, name as mname, spec,size,kg, maker  makername,unit,cadcode from purchase_material  where id in ("+ (id == "" ? "null" : id) + ")";
+            string ids = Request["ids"].Replace("=","");
+            ids = string.Join(",", ids.Split(',').Select(x => x.Trim()).Where(x => x.Length > 0 && x.All(char.IsDigit)));
+             string sql = " select code as mcode, name as mname, spec,size,kg, maker  makername,unit,cadcode from purchase_material  where id in ("+ (ids == "" ? "null" : ids) + ")";
               var ds = DBHelper.Instance.ExeDataSet(sql);
-            string json = JsonHelper.DateTableToJson(ds.Tables[0]);
+            string json = JsonHelper.DataTableToJson(ds.Tables[0]);
             Response.Write(json);
         }
     }
