@@ -63,9 +63,9 @@ namespace Helpdesk
             if (Helper.IsUseAd)
             {
 
-                Boolean _b= ADHelper.LoginByAccount(txt_username.Text, txt_pwd.Text);
+                Boolean isValid= ADHelper.LoginByAccount(txt_username.Text, txt_pwd.Text);
 
-                if (!_b)
+                if (!isValid)
                 {
                     Helper.Result(this, "登录失败");
                     return;
@@ -74,8 +74,8 @@ namespace Helpdesk
                 else
                 {
 
-                    int colid = UsersHelper.LoginAd(txt_username.Text);
-                    Response.Redirect(FormsAuthentication.GetRedirectUrl(colid.ToString(), true)); 
+                    int uid = UsersHelper.LoginAd(txt_username.Text);
+                    Response.Redirect(FormsAuthentication.GetRedirectUrl(uid.ToString(), true)); 
                 }
               
             }
@@ -93,12 +93,12 @@ namespace Helpdesk
         {
 
 
-            int colid = UsersHelper.Login(txt_username.Text, txt_pwd.Text);
+            int uid = UsersHelper.Login(txt_username.Text, txt_pwd.Text);
 
-            if (colid > 0)
+            if (uid > 0)
             {
 
-                Response.Redirect(FormsAuthentication.GetRedirectUrl(colid.ToString(), true)); ;
+                Response.Redirect(FormsAuthentication.GetRedirectUrl(uid.ToString(), true));
             }
 
             else

@@ -15,9 +15,9 @@ namespace Worklog
         protected void btn_getpassword_Click(object sender, EventArgs e)
         {
 
-            string cc = myemail.Text;
-            cc = cc.Replace( " ","").Replace("%","");
-            if (UsersHelper.SendCode(cc))
+            string email = myemail.Text;
+            email = email.Replace( " ","").Replace("%","");
+            if (UsersHelper.SendCode(email))
             {
                 Helper.Result(this,"系统已经把账户发送到您的邮件里，由于网络延时，可能需要几分钟");
             }

@@ -39,7 +39,7 @@ namespace Branorex.Admin
             if (!Page.IsPostBack)
             {
 
-                cb_issendmail.Checked = Helper.GetWebconfig("issendmail").ToString() == "1";
+                cb_issendmail.Checked = Helper.GetWebconfig("issendmail") == "1";
 
 
                 Read();
@@ -55,19 +55,19 @@ namespace Branorex.Admin
         {
             DataTable dt = Helper.ReadConfigXml(xmlpath);
 
-            txt_ews_username.Text = Helper.ReadConfigValue(dt, "ews_username").ToString();
-            txt_ews_password.Text = Helper.ReadConfigValue(dt, "ews_password").ToString();
-            txt_ews_domain.Text = Helper.ReadConfigValue(dt, "ews_domain").ToString();
-            txt_ews_mail.Text = Helper.ReadConfigValue(dt, "ews_mail").ToString();
-            txt_ews_exchangewebservice.Text = Helper.ReadConfigValue(dt, "ews_exchangewebservice").ToString();
+            txt_ews_username.Text = Helper.ReadConfigValue(dt, "ews_username");
+            txt_ews_password.Text = Helper.ReadConfigValue(dt, "ews_password");
+            txt_ews_domain.Text = Helper.ReadConfigValue(dt, "ews_domain");
+            txt_ews_mail.Text = Helper.ReadConfigValue(dt, "ews_mail");
+            txt_ews_exchangewebservice.Text = Helper.ReadConfigValue(dt, "ews_exchangewebservice");
 
 
 
-            txt_organizer.Text = Helper.ReadConfigValue(dt, "organizer").ToString();
+            txt_organizer.Text = Helper.ReadConfigValue(dt, "organizer");
 
             try
             {
-                string exch = Helper.ReadConfigValue(dt, "ews_exchangeversion").ToString();
+                string exch = Helper.ReadConfigValue(dt, "ews_exchangeversion");
                 ddl_ews_exchangeversion.Items.FindByValue(exch).Selected = true;
             }
             catch

@@ -31,22 +31,22 @@ namespace helpdesk.Admin
                 string content = lines[i];
                 if (content != "")
                 {
-                    string[] arry = content.Split(';');
+                    string[] fields = content.Split(';');
 
-                    if (arry.Length > 1 && arry[1].Trim().ToLower() != "")
+                    if (fields.Length > 1 && fields[1].Trim().ToLower() != "")
                     {
-                        List<ADUserInfo> users = ADHelper.SearchAdUsers("", arry[1].Trim());
+                        List<ADUserInfo> users = ADHelper.SearchAdUsers("", fields[1].Trim());
 
                         SqlConnection conn = new System.Data.SqlClient.SqlConnection(Helper.GetCon());
-                        SqlCommand sb = new System.Data.SqlClient.SqlCommand();
-                        sb.Connection = conn;
-                        sb.CommandTimeout = 900;
+                        SqlCommand cmd = new System.Data.SqlClient.SqlCommand();
+                        cmd.Connection = conn;
+                        cmd.CommandTimeout = 900;
                         conn.Open();
                         try
                         {
                         foreach (ADUserInfo u in users)
                         {
-                            sb.CommandText = @"
+                            cmd.CommandText = @"
 
                             if(not exists( select * from users_users where username=@username ))
                             begin  
@@ -61,19 +61,19 @@ namespace helpdesk.Admin
 
                            ";
 
-                            sb.Parameters.AddWithValue("@username", u.Username);
-                            sb.Parameters.AddWithValue("@city", u.City);
-                            sb.Parameters.AddWithValue("@office", u.Office);
-                            sb.Parameters.AddWithValue("@tel", u.Tel);
-                            sb.Parameters.AddWithValue("@fax", u.Fax);
-                            sb.Parameters.AddWithValue("@email", u.Email);
-                            sb.Parameters.AddWithValue("@title", u.Title);
-                            sb.Parameters.AddWithValue("@department", u.Department);
-                            sb.Parameters.AddWithValue("@company", u.Company);
-                            sb.Parameters.AddWithValue("@displayname", u.DisplayName);
-                            sb.Parameters.AddWithValue("@mobile", u.Mobile);
-                            sb.ExecuteNonQuery();
-                            sb.Parameters.Clear();
+                            cmd.Parameters.AddWithValue("@username", u.Username);
+                            cmd.Parameters.AddWithValue("@city", u.City);
+                            cmd.Parameters.AddWithValue("@office", u.Office);
+                            cmd.Parameters.AddWithValue("@tel", u.Tel);
+                            cmd.Parameters.AddWithValue("@fax", u.Fax);
+                            cmd.Parameters.AddWithValue("@email", u.Email);
+                            cmd.Parameters.AddWithValue("@title", u.Title);
+                            cmd.Parameters.AddWithValue("@department", u.Department);
+                            cmd.Parameters.AddWithValue("@company", u.Company);
+                            cmd.Parameters.AddWithValue("@displayname", u.DisplayName);
+                            cmd.Parameters.AddWithValue("@mobile", u.Mobile);
+                            cmd.ExecuteNonQuery();
+                            cmd.Parameters.Clear();
             
                         }
                         }

@@ -34,7 +34,7 @@ namespace Helpdesk.Admin
             if (!Page.IsPostBack)
             {
 
-                cb_issendmail.Checked = Helper.GetWebconfig("issendmail").ToString() == "1";
+                cb_issendmail.Checked = Helper.GetWebconfig("issendmail") == "1";
 
 
                 Read();
@@ -50,20 +50,20 @@ namespace Helpdesk.Admin
         {
             DataTable dt = Helper.ReadConfigXml(xmlpath);
 
-            txt_username.Text = Helper.ReadConfigValue(dt, "username").ToString();
+            txt_username.Text = Helper.ReadConfigValue(dt, "username");
 
-            txt_pwd.Text = Helper.ReadConfigValue(dt, "password").ToString();
+            txt_pwd.Text = Helper.ReadConfigValue(dt, "password");
 
-            txt_smtp.Text = Helper.ReadConfigValue(dt, "smtp").ToString();
+            txt_smtp.Text = Helper.ReadConfigValue(dt, "smtp");
 
-            txt_mail.Text = Helper.ReadConfigValue(dt, "mail").ToString();
+            txt_mail.Text = Helper.ReadConfigValue(dt, "mail");
 
-            txt_friendlyname.Text = Helper.ReadConfigValue(dt, "friendlyname").ToString();
+            txt_friendlyname.Text = Helper.ReadConfigValue(dt, "friendlyname");
 
-            txt_port.Text = Helper.ReadConfigValue(dt, "port").ToString();
-            cb_isssl.Checked = Helper.ReadConfigValue(dt, "isssl").ToString() == "1";
+            txt_port.Text = Helper.ReadConfigValue(dt, "port");
+            cb_isssl.Checked = Helper.ReadConfigValue(dt, "isssl") == "1";
 
-            txt_organizer.Text = Helper.ReadConfigValue(dt, "organizer").ToString();
+            txt_organizer.Text = Helper.ReadConfigValue(dt, "organizer");
 
         }
 

@@ -55,7 +55,7 @@ namespace Helpdesk.Admin
         {
 
 
-            string sql = GetTable();
+            string sql = GetTruncateSql();
 
             DBHelper.Instance.ExeNonquery(sql);
 
@@ -64,22 +64,22 @@ namespace Helpdesk.Admin
         }
 
 
-        public string GetTable()
+        public string GetTruncateSql()
         {
 
-            string ssql = System.IO.File.ReadAllText(Server.MapPath("~/app_data/keep_db.txt"));
+            string keepTables = System.IO.File.ReadAllText(Server.MapPath("~/app_data/keep_db.txt"));
 
             string sql = "";
 
             SqlDataReader rd = DBHelper.Instance.ExeDataReader(" select name from sysobjects where type='U' ");
 
-            string _s = "";
+            string tableName = "";
 
             while (rd.Read())
             {
-                _s = rd["name"].ToString().ToLower();
+                tableName = rd["name"].ToString().ToLower();
 
-                if (ssql.Split('\r', '\n').Select(l => l.Trim()).Contains(_s))
+                if (keepTables.Split('\r', '\n').Select(l => l.Trim()).Contains(tableName))
                 {
 
 
@@ -90,7 +90,7 @@ namespace Helpdesk.Admin
                 {
 
 
-                    sql = sql + " truncate table " + _s + " ; ";
+                    sql = sql + " truncate table " + tableName + " ; ";
 
                 }
             }
@@ -114,13 +114,13 @@ namespace Helpdesk.Admin
             }
 
 
-            string mydir = "../dbback/" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".bak";
+            string backupFile = "../dbback/" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".bak";
 
             SqlConnection con = new SqlConnection(Helper.GetCon());
             string dbname = con.Database;
 
 
-            string sql = " use " + dbname + "; backup database " + dbname + " to disk='" + Server.MapPath(mydir) + "'";
+            string sql = " use " + dbname + "; backup database " + dbname + " to disk='" + Server.MapPath(backupFile) + "'";
 
 
             DBHelper.Instance.ExeNonquery(sql);

@@ -128,7 +128,7 @@ namespace helpdesk.helpdesk
             {
                 //2执行导入到数据库
                 DataTable dt = ExcelHelper.ExcelToTable(path);
-                BuckCopy(hf_tablename.Value, dt);
+                BulkCopy(hf_tablename.Value, dt);
                 Helper.Result(this, "操作成功");
             }
             if (tran != null) tran.Commit();
@@ -147,10 +147,9 @@ namespace helpdesk.helpdesk
 
 
         List<string[]> list = new List<string[]>();
-        public void BuckCopy(string strTableName, DataTable dtData)
+        public void BulkCopy(string strTableName, DataTable dtData)
         {
 
-            DataTable schemaTable = new DataTable();
             using (System.Data.SqlClient.SqlBulkCopy bulkcopy = new System.Data.SqlClient.SqlBulkCopy(conn, System.Data.SqlClient.SqlBulkCopyOptions.Default, tran))
             {
                 bulkcopy.DestinationTableName = strTableName;
@@ -178,7 +177,7 @@ namespace helpdesk.helpdesk
             //2执行导入到数据库
             DataTable dt = ExcelHelper.ExcelToTable(path);
             //excel中的 物料分类 在系统中必须已经有，如果没有的话需要自己先添加。
-            DataTable hk = DBHelper.Instance.ExeDataSet("select * from v_cat").Tables[0];
+            DataTable catTable = DBHelper.Instance.ExeDataSet("select * from v_cat").Tables[0];
 
 
             StringBuilder sb = new StringBuilder();
@@ -201,13 +200,13 @@ namespace helpdesk.helpdesk
             string supplyname = "";
             string pricenote = "";
             string note = "";
-            string scode = "";
+            string supplyprocode = "";
             string manufacturer = "";
             string mpn = "";
             string currentinstore = "0";
 
-             DataTable pr = new DataTable();
-             new SqlDataAdapter(new SqlCommand("select * from v_proTable;", conn, tran)).Fill(pr);
+             DataTable productTable = new DataTable();
+             new SqlDataAdapter(new SqlCommand("select * from v_proTable;", conn, tran)).Fill(productTable);
             //只导入物料
             foreach (DataRow dr in dt.Rows)
             {
@@ -228,7 +227,7 @@ namespace helpdesk.helpdesk
                 taxrate = dr["税率"].ToString();
                 supplycode = dr["默认供应商号"].ToString();
                 supplyname = dr["供应商名"].ToString();
-                scode = dr["供应商料号"].ToString();
+                supplyprocode = dr["供应商料号"].ToString();
                 pricenote = dr["价格备注"].ToString();
 
                 mpn = dr["制造商编号MPN"].ToString();
@@ -251,7 +250,7 @@ namespace helpdesk.helpdesk
                 ps.Add(new SqlParameter("@shipmethod", shipmethod));
                 ps.Add(new SqlParameter("@supplycode", supplycode));
                 ps.Add(new SqlParameter("@moq", moq));
-                ps.Add(new SqlParameter("@supplyprocode", scode));
+                ps.Add(new SqlParameter("@supplyprocode", supplyprocode));
                 ps.Add(new SqlParameter("@supplyname", supplyname));
                 ps.Add(new SqlParameter("@pricenote", pricenote));
                 ps.Add(new SqlParameter("@note", note));
@@ -261,14 +260,14 @@ namespace helpdesk.helpdesk
                 ps.Add(new SqlParameter("@taxrate", taxrate));
 
 
-                DataRow[] hkid = pr.Select(" cat1name='" + cat1str.Replace("'", "''") + "'   and code='" + code.Replace("'", "''") + "'");
+                DataRow[] matchedRows = productTable.Select(" cat1name='" + cat1str.Replace("'", "''") + "'   and code='" + code.Replace("'", "''") + "'");
                 
 
                 //如果原料分类+物料编号 存在的话，就update
-                if (hkid.Length > 0)
+                if (matchedRows.Length > 0)
                 {
-                    cat1id = hkid[0]["cat1id"].ToString();
-                    proid = hkid[0]["proid"].ToString();
+                    cat1id = matchedRows[0]["cat1id"].ToString();
+                    proid = matchedRows[0]["proid"].ToString();
 
                     sb.Clear();
                     sb.Append(" update purchase_categories set currentinstore=@currentinstore, catname=@catname,piece=@piece,spec=@spec,price=@price,currency=@currency,leadtime=@leadtime,shipmethod=@shipmethod,supplycode=@supplycode,moq=@moq,supplyprocode=@supplyprocode,  supplyname=@supplyname, pricenote=@pricenote,   note=@note ,manufacturer=@manufacturer,mpn=@mpn, enname=@enname,taxrate=@taxrate where id=@id");
@@ -278,10 +277,10 @@ namespace helpdesk.helpdesk
                 else
                 {
                     //表示原创建的父类没有  ，添加
-                    hkid = hk.Select(" cat1name='" + cat1str.Replace("'", "''") + "'");
-                    if (hkid.Length > 0)
+                    matchedRows = catTable.Select(" cat1name='" + cat1str.Replace("'", "''") + "'");
+                    if (matchedRows.Length > 0)
                     {
-                        cat1id = hkid[0]["cat1id"].ToString();
+                        cat1id = matchedRows[0]["cat1id"].ToString();
                         //cat1 id 是父类编号
                         sb.Clear();
                         sb.Append(" insert into purchase_categories (currentinstore,iscat,catname,parentid,orderid,code,piece,spec,price,currency,leadtime,shipmethod,supplycode,moq,supplyprocode,note, pricenote,manufacturer,mpn,taxrate,supplyname,enname)");
@@ -336,9 +335,9 @@ namespace helpdesk.helpdesk
             DataTable idTable = DBHelper.Instance.ExeDataSet(" select id,code from purchase_categories where iscat=0 ").Tables[0];
             DataTable supplyTable = DBHelper.Instance.ExeDataSet(" select  supplyname,supplycode from purchase_supply ").Tables[0];
             string sql = "";
-            System.Data.SqlClient.SqlCommand sb = new System.Data.SqlClient.SqlCommand();
-            sb.Connection = conn;
-            sb.Transaction = tran;
+            System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand();
+            cmd.Connection = conn;
+            cmd.Transaction = tran;
 
             foreach (DataRow dr in dt.Rows)
             {
@@ -349,8 +348,8 @@ namespace helpdesk.helpdesk
                 proid = int.Parse(drs[0]["id"].ToString());
 
                 scode = dr["供应商编号Vnr"].ToString();
-                DataRow[] drss = supplyTable.Select("supplycode='" + scode.Replace("'", "''") + "'");
-                sname = drss.Length > 0 ? drss[0]["supplyname"].ToString() : "";
+                DataRow[] supplyRows = supplyTable.Select("supplycode='" + scode.Replace("'", "''") + "'");
+                sname = supplyRows.Length > 0 ? supplyRows[0]["supplyname"].ToString() : "";
                 
                 price = dr["价格"].ToString().Trim();
                 if (price == "" || price == "na") { price = "0"; }
@@ -375,30 +374,28 @@ namespace helpdesk.helpdesk
                 shipmethod = dr["运输方式"].ToString();
 
                 leadtime = dr["交货期"].ToString();
-     
-                pricenote = dr["价格说明"].ToString();
 
 
                 sql = " insert into purchase_supply_product(proid,scode,sname,price,currency,note,opname,opuid,opdatedate,createdate,minnum,maxnum,leadtime,shipmethod,supplyprocode,pricedatefrom,pricedateto) "+
                                 "values(@proid,@scode,@sname,@price,@currency,@note,@opname,@opuid,getdate(),getdate(),@minnum,@maxnum,@leadtime,@shipmethod,@supplyprocode,@pricedatefrom,@pricedateto)";
-                sb.CommandText = sql;
-                sb.Parameters.AddWithValue("@proid", proid);
-                sb.Parameters.AddWithValue("@scode", scode);
-                sb.Parameters.AddWithValue("@sname", sname);
-                sb.Parameters.AddWithValue("@price", price);
-                sb.Parameters.AddWithValue("@currency", currency);
-                sb.Parameters.AddWithValue("@note", pricenote);
-                sb.Parameters.AddWithValue("@opname", opname);
-                sb.Parameters.AddWithValue("@opuid", opuid.ToString());
-                sb.Parameters.AddWithValue("@minnum", minnum);
-                sb.Parameters.AddWithValue("@maxnum", maxnum);
-                sb.Parameters.AddWithValue("@leadtime", leadtime);
-                sb.Parameters.AddWithValue("@shipmethod", shipmethod);
-                sb.Parameters.AddWithValue("@supplyprocode", supplyprocode);
-                sb.Parameters.AddWithValue("@pricedatefrom", pricedatefrom);
-                sb.Parameters.AddWithValue("@pricedateto", pricedateto);
-                sb.ExecuteNonQuery();
-                sb.Parameters.Clear();
+                cmd.CommandText = sql;
+                cmd.Parameters.AddWithValue("@proid", proid);
+                cmd.Parameters.AddWithValue("@scode", scode);
+                cmd.Parameters.AddWithValue("@sname", sname);
+                cmd.Parameters.AddWithValue("@price", price);
+                cmd.Parameters.AddWithValue("@currency", currency);
+                cmd.Parameters.AddWithValue("@note", pricenote);
+                cmd.Parameters.AddWithValue("@opname", opname);
+                cmd.Parameters.AddWithValue("@opuid", opuid.ToString());
+                cmd.Parameters.AddWithValue("@minnum", minnum);
+                cmd.Parameters.AddWithValue("@maxnum", maxnum);
+                cmd.Parameters.AddWithValue("@leadtime", leadtime);
+                cmd.Parameters.AddWithValue("@shipmethod", shipmethod);
+                cmd.Parameters.AddWithValue("@supplyprocode", supplyprocode);
+                cmd.Parameters.AddWithValue("@pricedatefrom", pricedatefrom);
+                cmd.Parameters.AddWithValue("@pricedateto", pricedateto);
+                cmd.ExecuteNonQuery();
+                cmd.Parameters.Clear();
      
             }
 

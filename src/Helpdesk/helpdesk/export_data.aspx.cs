@@ -282,24 +282,24 @@ ELSE '' END ) as 默认供应商
             }
 
 
-            IDataValidationHelper Helper = sheet.GetDataValidationHelper();			
+            IDataValidationHelper validationHelper = sheet.GetDataValidationHelper();			
              			
             CellRangeAddressList regions = new CellRangeAddressList(1, 8000, 0, 0);				
 			
 			
-            IDataValidationConstraint WoristValidConstraint = Helper.CreateFormulaListConstraint("CHOICES");			
+            IDataValidationConstraint listConstraint = validationHelper.CreateFormulaListConstraint("CHOICES");			
 						
 				
 				
-            WoristValidConstraint.ExplicitListValues=((string[])(CategoryList.ToArray(typeof (string))));				
+            listConstraint.ExplicitListValues=((string[])(CategoryList.ToArray(typeof (string))));				
 			
 				
 			
-            IDataValidation WoristValid = Helper.CreateValidation(WoristValidConstraint, regions);				
+            IDataValidation listValidation = validationHelper.CreateValidation(listConstraint, regions);				
 			
 				
 			
-            sheet.AddValidationData(WoristValid);
+            sheet.AddValidationData(listValidation);
 
             //==========================================
 
@@ -316,19 +316,19 @@ ELSE '' END ) as 默认供应商
                 CategoryList.Add(dr["catname"]);
             }
 
-            WoristValidConstraint = Helper.CreateFormulaListConstraint("CHOICES");
+            listConstraint = validationHelper.CreateFormulaListConstraint("CHOICES");
 						
 				
 				
-            WoristValidConstraint.ExplicitListValues=((string[])(CategoryList.ToArray(typeof (string))));			
+            listConstraint.ExplicitListValues=((string[])(CategoryList.ToArray(typeof (string))));			
 			
 				
 			
-            WoristValid = Helper.CreateValidation(WoristValidConstraint, regions);				
+            listValidation = validationHelper.CreateValidation(listConstraint, regions);				
 			
 				
 			
-            sheet.AddValidationData(WoristValid);
+            sheet.AddValidationData(listValidation);
 
 
             //==============设置单位==================================
@@ -344,16 +344,16 @@ ELSE '' END ) as 默认供应商
                 CategoryList.Add(dr["paramname"]);
             }
 
-            WoristValidConstraint = Helper.CreateFormulaListConstraint("CHOICES");
+            listConstraint = validationHelper.CreateFormulaListConstraint("CHOICES");
 
 
-            WoristValidConstraint.ExplicitListValues=((string[])(CategoryList.ToArray(typeof (string))));
+            listConstraint.ExplicitListValues=((string[])(CategoryList.ToArray(typeof (string))));
 
-            WoristValid = Helper.CreateValidation(WoristValidConstraint, regions);
+            listValidation = validationHelper.CreateValidation(listConstraint, regions);
 
 
 
-            sheet.AddValidationData(WoristValid);
+            sheet.AddValidationData(listValidation);
 
 
 
@@ -375,16 +375,16 @@ ELSE '' END ) as 默认供应商
                 CategoryList.Add(dr["paramname"]);
             }
 
-            WoristValidConstraint = Helper.CreateFormulaListConstraint("CHOICES");
+            listConstraint = validationHelper.CreateFormulaListConstraint("CHOICES");
 
 
-            WoristValidConstraint.ExplicitListValues=((string[])(CategoryList.ToArray(typeof (string))));
+            listConstraint.ExplicitListValues=((string[])(CategoryList.ToArray(typeof (string))));
 
-            WoristValid = Helper.CreateValidation(WoristValidConstraint, regions);
+            listValidation = validationHelper.CreateValidation(listConstraint, regions);
 
 
 
-            sheet.AddValidationData(WoristValid);
+            sheet.AddValidationData(listValidation);
 
             //====================================货币
 
@@ -401,16 +401,16 @@ ELSE '' END ) as 默认供应商
                 CategoryList.Add(dr["paramname"]);
             }
 
-            WoristValidConstraint = Helper.CreateFormulaListConstraint("CHOICES");
+            listConstraint = validationHelper.CreateFormulaListConstraint("CHOICES");
 
 
-            WoristValidConstraint.ExplicitListValues=((string[])(CategoryList.ToArray(typeof (string))));
+            listConstraint.ExplicitListValues=((string[])(CategoryList.ToArray(typeof (string))));
 
-            WoristValid = Helper.CreateValidation(WoristValidConstraint, regions);
+            listValidation = validationHelper.CreateValidation(listConstraint, regions);
 
 
 
-            sheet.AddValidationData(WoristValid);
+            sheet.AddValidationData(listValidation);
 
             //====================================物流方式
 

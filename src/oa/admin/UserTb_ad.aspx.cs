@@ -26,7 +26,7 @@ namespace oa.admin
         {
             this.Do();
         }
-        ArrayList array2 = new ArrayList();
+        ArrayList adUsernames = new ArrayList();
         public void Do()
         {
 
@@ -38,11 +38,11 @@ namespace oa.admin
 
                 if (line != "")
                 {
-                    string[] con = line.Split(';');
+                    string[] fields = line.Split(';');
 
-                    if (con.Length > 1 && con[1].Trim().ToLower() != "")
+                    if (fields.Length > 1 && fields[1].Trim().ToLower() != "")
                     {
-                        List<ADUserInfo> list = ADHelper.SearchAdUsers("", con[1].Trim().ToLower());
+                        List<ADUserInfo> list = ADHelper.SearchAdUsers("", fields[1].Trim().ToLower());
                         SqlConnection sqlCon = new SqlConnection(Helper.GetCon());
                         SqlCommand sqlCmd = new SqlCommand();
                         sqlCmd.Connection = sqlCon;
@@ -52,7 +52,7 @@ namespace oa.admin
                         {
                         foreach (ADUserInfo user in list)
                         {
-                            array2.Add(user.Username);
+                            adUsernames.Add(user.Username);
 
                             sqlCmd.CommandText =
                             @"
@@ -99,7 +99,7 @@ namespace oa.admin
 
             if (Request.QueryString["del"] == "1")
             {
-                Delete1();
+                DeleteUsersNotInAd();
             }
 
             ExeDept();
@@ -128,21 +128,21 @@ namespace oa.admin
         /// <summary>
         /// 删除ad集合出不存在的用户
         /// </summary>
-        public void Delete1()
+        public void DeleteUsersNotInAd()
         {
-            DataSet local = DBHelper.Instance.ExeDataSet(" select username from users_users ");
+            DataSet localUsers = DBHelper.Instance.ExeDataSet(" select username from users_users ");
             ArrayList localArray = new ArrayList();
             
-            foreach (DataRow dr in local.Tables[0].Rows) { localArray.Add(dr["username"].ToString()); }
+            foreach (DataRow dr in localUsers.Tables[0].Rows) { localArray.Add(dr["username"].ToString()); }
    
-            String[] local1 = (String[])localArray.ToArray(typeof(string));
-            String[] ad1 = (String[])array2.ToArray(typeof(string));
+            String[] localNames = (String[])localArray.ToArray(typeof(string));
+            String[] adNames = (String[])adUsernames.ToArray(typeof(string));
 
-            var diff = local1.Except(ad1, StringComparer.OrdinalIgnoreCase);
+            var diff = localNames.Except(adNames, StringComparer.OrdinalIgnoreCase);
 
             String sql=" delete from users_users where username in ('-1'  "; 
 
-            foreach (string ci in diff){  sql+=" ,'"+ci.Replace("'", "''")+"'" ;}
+            foreach (string username in diff){  sql+=" ,'"+username.Replace("'", "''")+"'" ;}
 
             sql += ",  '-2' ) ";
             DBHelper.Instance.ExeNonquery(sql); 

@@ -31,31 +31,28 @@ namespace helpdesk.m.ajax
         }
         public string processImg(string imgdata)
         {
-            StringBuilder savepath = new StringBuilder();
-            string savepath1 = AppHelper.GetAppPath() + "uploads/" + DateTime.Now.ToString("yyyy-MM") + "/";
+            string virtualDir = AppHelper.GetAppPath() + "uploads/" + DateTime.Now.ToString("yyyy-MM") + "/";
           
             //物理路径
-            string savepath2 = System.Web.HttpContext.Current.Server.MapPath(savepath1);
+            string physicalDir = System.Web.HttpContext.Current.Server.MapPath(virtualDir);
              
-           if (!System.IO.Directory.Exists(savepath2))
+           if (!System.IO.Directory.Exists(physicalDir))
            {
                //创建目录
-               System.IO.Directory.CreateDirectory(savepath2);
+               System.IO.Directory.CreateDirectory(physicalDir);
            }
 
-            string imgdatanew = imgdata;
-
-            byte[] _imgdata = Convert.FromBase64String(imgdatanew);
+            byte[] imgBytes = Convert.FromBase64String(imgdata);
             
 
             string filename = Guid.NewGuid().ToString() + ".jpg";
-            string file = savepath1 + filename;
+            string file = virtualDir + filename;
 
 
             //存储 
             using (System.IO.FileStream fr = new System.IO.FileStream(Server.MapPath(file), System.IO.FileMode.OpenOrCreate))
             {
-                 fr.Write(_imgdata, 0, _imgdata.Length);
+                 fr.Write(imgBytes, 0, imgBytes.Length);
                  fr.Flush();
             }
             return file;
