@@ -26,10 +26,10 @@ namespace Quote
 
             }
 
-            public string IsHover(string _t)
+            public string IsHover(string type)
             {
                 // Returns the layui class that marks the tab for the current type.
-                if (_t == currenttype) return "layui-this";
+                if (type == currenttype) return "layui-this";
                 else return "";
 
             }

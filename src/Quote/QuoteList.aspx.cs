@@ -72,23 +72,23 @@ from  purchase_quote
                     // The filtered text is written back into the box, so the user sees what was
                     // actually searched.
                     txt_quotecode.Text = FormatSql(txt_quotecode.Text);
-                    strSql += " and quotecode like '%" + (txt_quotecode).Text.Replace("'", "''") + "%' ";
+                    strSql += " and quotecode like '%" + txt_quotecode.Text.Replace("'", "''") + "%' ";
                 }
                 if (txt_productname.Text != "")
                 {
                     txt_productname.Text = FormatSql(txt_productname.Text);
-                    strSql += " and productname like '%" + (txt_productname).Text.Replace("'", "''") + "%' ";
+                    strSql += " and productname like '%" + txt_productname.Text.Replace("'", "''") + "%' ";
                 }
 
                 if (txt_customername.Text != "")
                 {
                     txt_customername.Text = FormatSql(txt_customername.Text);
-                    strSql += " and customername like '%" + (txt_customername).Text.Replace("'", "''") + "%' ";
+                    strSql += " and customername like '%" + txt_customername.Text.Replace("'", "''") + "%' ";
                 }
                 if (txt_sellname.Text != "")
                 {
                     txt_sellname.Text = FormatSql(txt_sellname.Text);
-                    strSql += " and sellname like '%" + (txt_sellname).Text.Replace("'", "''") + "%' ";
+                    strSql += " and sellname like '%" + txt_sellname.Text.Replace("'", "''") + "%' ";
                 }
                 // An empty value means any status, "-9" means drafts only, and any other value is
                 // matched against auditstatus.
@@ -107,7 +107,7 @@ from  purchase_quote
 
                 }
                 strSql += " order by id desc ";
-                lv_lists.DataSource = DBHelper.Instance.ExeDataSet(strSql); ;
+                lv_lists.DataSource = DBHelper.Instance.ExeDataSet(strSql);
                 lv_lists.DataBind();
 
             }

@@ -20,13 +20,13 @@ namespace Quote
             /// it.
             /// </summary>
             public int id = 0;
-            public string name = "";
+            public string opname = "";
 
 
 
             protected void Page_Load(object sender, EventArgs e)
             {
-                name = UserHelper.GetUserName;
+                opname = UserHelper.GetUserName;
                 if (Request["t"] == "del")
                 {
                     // Deletes one supplier price row. int.Parse throws when id is missing or not a
@@ -48,18 +48,17 @@ namespace Quote
                     // Here id is the purchase_supply_product row being promoted, and proid is the
                     // material.
                     int supplyid = int.Parse(Request["id"]);
-                    int theid = int.Parse(Request["proid"]);
-                    string strSql = "";
+                    int materialId = int.Parse(Request["proid"]);
                     // Order matters. The current default is logged to history while
                     // purchase_material still holds it. It is then copied back as an ordinary
                     // supplier row. Only then is it overwritten.
-                    strSql = "insert into purchase_hisprice (opdate,price,code,supplyname,matid, materialname,opname )  select  GETDATE(),price,code,supplyname,id,name,'" + (name ?? "").Replace("'", "''") + "' from  purchase_material where id=" + theid;
+                    string strSql = "insert into purchase_hisprice (opdate,price,code,supplyname,matid, materialname,opname )  select  GETDATE(),price,code,supplyname,id,name,'" + (opname ?? "").Replace("'", "''") + "' from  purchase_material where id=" + materialId;
                     DBHelper.Instance.ExeNonquery(strSql);
 
 
                     // The demoted default keeps code, price, currency, lead time, ship method and
                     // price note. Its min/max quantity and price dates stay empty.
-                    strSql = " insert into purchase_supply_product(proid,mcode,scode,sname,price,currency,leadtime,shipmethod,note)  select id,code,supplycode, supplyname,price,currency,leadtime,shipmethod,pricenote from purchase_material where id=" + theid;
+                    strSql = " insert into purchase_supply_product(proid,mcode,scode,sname,price,currency,leadtime,shipmethod,note)  select id,code,supplycode, supplyname,price,currency,leadtime,shipmethod,pricenote from purchase_material where id=" + materialId;
                     DBHelper.Instance.ExeNonquery(strSql);
 
 
@@ -70,7 +69,7 @@ namespace Quote
                 declare @id int
                 declare @proid int
                 set @id=" + supplyid + @"
-                set @proid=" + theid + @"
+                set @proid=" + materialId + @"
                 
                 declare @scode nvarchar(100)
                 declare @sname nvarchar(200)

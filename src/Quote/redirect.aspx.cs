@@ -11,7 +11,7 @@ namespace Quote
 {
     namespace Quote
     {
-        public partial class R : System.Web.UI.Page
+        public partial class redirect : System.Web.UI.Page
         {
             protected void Page_Load(object sender, EventArgs e)
             {

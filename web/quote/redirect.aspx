@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="Quote.Quote.R" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Quote.Quote.redirect" %>
 <!DOCTYPE html>
 <html>
 <head><meta charset="utf-8" /><title></title></head>

@@ -60,11 +60,11 @@ namespace quote.Admin
             DataTable dt = ExcelHelper.ExcelToTable(fileAddr);//计算出excle中的列名
 
             Dictionary<string, string> dic = new Dictionary<string, string>();
-            foreach (DataColumn dt_row in dt.Columns)
+            foreach (DataColumn column in dt.Columns)
             {
-                if (dt_row.ColumnName.Trim() != "")
+                if (column.ColumnName.Trim() != "")
                 {
-                    dic.Add(dt_row.ColumnName.Trim().ToLower(), "");
+                    dic.Add(column.ColumnName.Trim().ToLower(), "");
                 }
             }
 
@@ -80,13 +80,13 @@ namespace quote.Admin
 
             IEnumerable<string> intersectKeys = dic.Keys.Intersect(dic_cfg.Keys);
 
-            Dictionary<string, string> dic2 = new Dictionary<string, string>();
+            Dictionary<string, string> columnMap = new Dictionary<string, string>();
             foreach (string str in intersectKeys)
             {
-                dic2.Add(str, dic_cfg[str]);
+                columnMap.Add(str, dic_cfg[str]);
             }
 
-            if (dic2.Count == 0)
+            if (columnMap.Count == 0)
             {
                 Helper.Result(this, "Excel中没有与模板对应的列");
                 return;
@@ -96,7 +96,7 @@ namespace quote.Admin
                 DBHelper.Instance.ExeNonquery(" truncate table " + SqlName(tbl));
             }
 
-            ImportData(dt, dic2);
+            ImportData(dt, columnMap);
             try { System.IO.File.Delete(Server.MapPath(fileAddr)); }
             catch { }
             Helper.Result(this, "导入成功");
@@ -120,19 +120,17 @@ namespace quote.Admin
             try
             {
 
-            string pcode = "";
+            string keyValue = "";
             string sql = "";
             foreach (DataRow dr in dtSource.Rows)
             {
-                sql = "";
-
-                pcode = dr[excelkey].ToString();
+                keyValue = dr[excelkey].ToString();
                 
 
 
 
 
-                sql = "if ( not exists ( select * from " + SqlName(tbl) + " where " + SqlName(dbkey) + "='" + SqlText(pcode) + "' ))  begin insert into " + SqlName(tbl) + " (";
+                sql = "if ( not exists ( select * from " + SqlName(tbl) + " where " + SqlName(dbkey) + "='" + SqlText(keyValue) + "' ))  begin insert into " + SqlName(tbl) + " (";
 
 
 
@@ -168,8 +166,7 @@ namespace quote.Admin
                     }
                 }
                 if (sql.EndsWith(",")) sql = sql.Substring(0, sql.Length - 1);//去掉最后一个“，”
-                if (sql.EndsWith(",")) sql = sql.Substring(0, sql.Length - 1);//去掉最后一个“，”
-                sql = sql + "  where " + SqlName(dbkey) + "='" + SqlText(pcode) + " ' ";
+                sql = sql + "  where " + SqlName(dbkey) + "='" + SqlText(keyValue) + " ' ";
                 sql=sql+" end ";
 
               cmd.CommandText = sql;

@@ -55,13 +55,13 @@ on A.name=b.coldbname
 
             string sql = "";
             DBHelper.Instance.ExeNonquery(" delete from excelTemplate_Detail where excelid=" + id);
-            foreach (RepeaterItem rpt in rpt_cols.Items)
+            foreach (RepeaterItem item in rpt_cols.Items)
             {
-                Label name = rpt.FindControl("name") as Label;
-                TextBox txt = rpt.FindControl("colexcelname") as TextBox;
-                TextBox txt_isuse = rpt.FindControl("txt_isuse") as TextBox;
+                Label name = item.FindControl("name") as Label;
+                TextBox txt = item.FindControl("colexcelname") as TextBox;
+                TextBox txt_isuse = item.FindControl("txt_isuse") as TextBox;
 
-                TextBox orderid = rpt.FindControl("orderid") as TextBox;
+                TextBox orderid = item.FindControl("orderid") as TextBox;
 
                 string orderid_str = "0";
                 decimal orderidValue;
@@ -73,7 +73,7 @@ on A.name=b.coldbname
 
                 if (txt.Text != "")
                 {
-                    sql = sql + " insert into excelTemplate_Detail ( coldbname,colexcelname,isuse,req,orderid, excelid) values ('" + name.Text.Replace("'", "''") + "','" + txt.Text.Replace("'", "''") + "','" + txt_isuse.Text.Replace("'", "''") + "','" + 0.ToString() + "'," + orderid_str + "," + id + " ); ";
+                    sql = sql + " insert into excelTemplate_Detail ( coldbname,colexcelname,isuse,req,orderid, excelid) values ('" + name.Text.Replace("'", "''") + "','" + txt.Text.Replace("'", "''") + "','" + txt_isuse.Text.Replace("'", "''") + "','0'," + orderid_str + "," + id + " ); ";
 
                 }
                 
@@ -105,7 +105,7 @@ select colExcelName from excelTemplate_Detail where excelId=" + id + @" order by
             NPOI.SS.UserModel.IFont boldfont = workbook.CreateFont();
             boldfont.FontName = "微软雅黑";
             boldfont.FontHeightInPoints = 9;
-            boldfont.Boldweight = 700;
+            boldfont.Boldweight = (short)FontBoldWeight.Bold;
 
 
 
@@ -119,13 +119,13 @@ select colExcelName from excelTemplate_Detail where excelId=" + id + @" order by
 
             var headerRow = sheet1.CreateRow(0);
 
-            int rowindex = 0;
+            int colindex = 0;
             foreach (System.Data.DataRow  dr in ds.Tables[0].Rows)
             {
-                NPOI.SS.UserModel.ICell cell = headerRow.CreateCell(rowindex);
+                NPOI.SS.UserModel.ICell cell = headerRow.CreateCell(colindex);
                 cell.CellStyle = cs_bold;
                 cell.SetCellValue(dr["colExcelName"].ToString());
-                rowindex++;
+                colindex++;
             } 
 
 

@@ -37,9 +37,9 @@ namespace Quote.Quote
 
             string sql = @" select  COUNT(*)  from purchase_bom  where waituid=" + uid + @" ; select   COUNT(*)  from purchase_quote where waituid=" + uid;
             var ds = DBHelper.Instance.ExeDataSet(sql);
-            int count1 = int.Parse(ds.Tables[0].Rows[0][0].ToString());
-            int count2 = int.Parse(ds.Tables[1].Rows[0][0].ToString());
-            int count = count1 + count2;
+            int bomCount = int.Parse(ds.Tables[0].Rows[0][0].ToString());
+            int quoteCount = int.Parse(ds.Tables[1].Rows[0][0].ToString());
+            int count = bomCount + quoteCount;
 
         }
     }

@@ -14,9 +14,7 @@ namespace quote.quote
         {
 
 
-            string sql = "";
-
-            sql = @"
+            string sql = @"
             declare @quotecode nvarchar(100) 
             select  @quotecode=quotecode from purchase_quote where id=" + int.Parse(Request.QueryString["quoteid"]).ToString();
 

@@ -1,6 +1,6 @@
 namespace Quote.Quote
 {
-    public partial class R
+    public partial class redirect
     {
         protected global::System.Web.UI.HtmlControls.HtmlForm form1;
     }

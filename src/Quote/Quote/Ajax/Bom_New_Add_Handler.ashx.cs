@@ -26,22 +26,22 @@ namespace quote.quote.Ajax
         }
         public void _Add()
         {
-            String _audit = Helper.GetWebconfig("bom_audit").ToString() == "1" ? "0" : "1";
+            String _audit = Helper.GetWebconfig("bom_audit") == "1" ? "0" : "1";
 
             try
             {
                 string uname = UserHelper.GetUserName;
-                string projectname = "";
-                string projectremark = "";
+                string products = "";
+                string specs = "";
 
 
-                String obj1 = Request.Form["obj1"] ?? "";
-                obj1 = obj1.Replace("ctl00$body$", "");
-                string obj2 = Request.Form["obj2"];
+                String bomJson = Request.Form["obj1"] ?? "";
+                bomJson = bomJson.Replace("ctl00$body$", "");
+                string itemsJson = Request.Form["obj2"];
 
                 string sql = "";
                 System.Web.Script.Serialization.JavaScriptSerializer jss = new System.Web.Script.Serialization.JavaScriptSerializer();
-                global::quote.Code.LinqDb.purchase_bom model = jss.Deserialize(obj1, typeof(global::quote.Code.LinqDb.purchase_bom)) as global::quote.Code.LinqDb.purchase_bom;
+                global::quote.Code.LinqDb.purchase_bom model = jss.Deserialize(bomJson, typeof(global::quote.Code.LinqDb.purchase_bom)) as global::quote.Code.LinqDb.purchase_bom;
                 sql = "select count(*) from purchase_bom where  productcode='" + (model.productcode ?? "").Replace("'", "''") + "' and revision='" + model.revision.ToString().Replace("'", "''") + "'";
                 int c = int.Parse(DBHelper.Instance.ExeScalar(sql).ToString());
                 if (c > 0)//存在重复，则不能新增
@@ -55,30 +55,29 @@ namespace quote.quote.Ajax
                 db.SubmitChanges();
 
                 int bomid = model.id;
-                obj2 = obj2.Replace("$$$", bomid.ToString());
+                itemsJson = itemsJson.Replace("$$$", bomid.ToString());
 
                 jss = new System.Web.Script.Serialization.JavaScriptSerializer();
-                List<purchase_bom_item> mt = new List<purchase_bom_item>();
-                mt = jss.Deserialize(obj2, typeof(List<purchase_bom_item>)) as List<purchase_bom_item>;
+                List<purchase_bom_item> items = jss.Deserialize(itemsJson, typeof(List<purchase_bom_item>)) as List<purchase_bom_item>;
 
 
                 DateTime dt = DateTime.Now;
 
-                foreach (purchase_bom_item md in mt)
+                foreach (purchase_bom_item item in items)
                 {
 
                    
-                    projectname += md.mname + "; ";
-                    if (md.spec != "")
+                    products += item.mname + "; ";
+                    if (item.spec != "")
                     {
-                        projectremark += md.spec + ";";
+                        specs += item.spec + ";";
                     }
-                    db.purchase_bom_items.InsertOnSubmit(md);
+                    db.purchase_bom_items.InsertOnSubmit(item);
                 }
 
                 db.SubmitChanges();
 
-                sql = sql + " update purchase_bom set auditstatus=" + _audit + ", guid='" + model.guid.ToString().Replace("'", "''") + "', createdate=getdate(), products='" + projectname.Replace("'", "''") + "'  where id=" + bomid.ToString();
+                sql = sql + " update purchase_bom set auditstatus=" + _audit + ", guid='" + model.guid.Replace("'", "''") + "', createdate=getdate(), products='" + products.Replace("'", "''") + "'  where id=" + bomid.ToString();
                 DBHelper.Instance.ExeNonquery(sql);
 
                 //根据catid写入catname
@@ -102,22 +101,22 @@ namespace quote.quote.Ajax
         }
         public void _Edit()
         {
-            String _audit = Helper.GetWebconfig("bom_audit").ToString() == "1" ? "0" : "1";
+            String _audit = Helper.GetWebconfig("bom_audit") == "1" ? "0" : "1";
 
             try
             {
                 string uname = UserHelper.GetUserName;
-                string projectname = "";
-                string projectremark = "";
+                string products = "";
+                string specs = "";
 
 
-                String obj1 = Request.Form["obj1"] ?? "";
-                obj1 = obj1.Replace("ctl00$body$", "");
-                string obj2 = Request.Form["obj2"];
+                String bomJson = Request.Form["obj1"] ?? "";
+                bomJson = bomJson.Replace("ctl00$body$", "");
+                string itemsJson = Request.Form["obj2"];
                 int id = int.Parse(Request.Form["id"]);
                 string sql = "";
                 System.Web.Script.Serialization.JavaScriptSerializer jss = new System.Web.Script.Serialization.JavaScriptSerializer();
-                global::quote.Code.LinqDb.purchase_bom model = jss.Deserialize(obj1, typeof(global::quote.Code.LinqDb.purchase_bom)) as global::quote.Code.LinqDb.purchase_bom;
+                global::quote.Code.LinqDb.purchase_bom model = jss.Deserialize(bomJson, typeof(global::quote.Code.LinqDb.purchase_bom)) as global::quote.Code.LinqDb.purchase_bom;
                 sql = "select count(*) from purchase_bom where id!=" + id.ToString() + " and productcode='" + (model.productcode ?? "").Replace("'", "''") + "' and revision='" + model.revision.ToString().Replace("'", "''") + "'";
                 int c = int.Parse(DBHelper.Instance.ExeScalar(sql).ToString());
                 if (c > 0)//存在重复，则不能保存
@@ -139,31 +138,30 @@ namespace quote.quote.Ajax
 
 
                 int bomid = model.id;
-                obj2 = obj2.Replace("$$$", bomid.ToString());
+                itemsJson = itemsJson.Replace("$$$", bomid.ToString());
 
                 jss = new System.Web.Script.Serialization.JavaScriptSerializer();
-                List<purchase_bom_item> mt = new List<purchase_bom_item>();
-                mt = jss.Deserialize(obj2, typeof(List<purchase_bom_item>)) as List<purchase_bom_item>;
+                List<purchase_bom_item> items = jss.Deserialize(itemsJson, typeof(List<purchase_bom_item>)) as List<purchase_bom_item>;
 
 
                 DateTime dt = DateTime.Now;
 
-                foreach (purchase_bom_item md in mt)
+                foreach (purchase_bom_item item in items)
                 {
 
                    
-                    projectname += md.mname + "; ";
-                    if (md.spec != "")
+                    products += item.mname + "; ";
+                    if (item.spec != "")
                     {
-                        projectremark += md.spec + ";";
+                        specs += item.spec + ";";
                     }
-                    db.purchase_bom_items.InsertOnSubmit(md);
+                    db.purchase_bom_items.InsertOnSubmit(item);
                 }
 
                 db.SubmitChanges();
 
 
-                sql = " update purchase_bom set   opdate=getdate(),opname='" + (uname ?? "").Replace("'", "''") + "',  products='" + projectname.Replace("'", "''") + "'  where id=" + bomid.ToString();
+                sql = " update purchase_bom set   opdate=getdate(),opname='" + (uname ?? "").Replace("'", "''") + "',  products='" + products.Replace("'", "''") + "'  where id=" + bomid.ToString();
                 DBHelper.Instance.ExeNonquery(sql);
 
                 //根据catid写入catname
